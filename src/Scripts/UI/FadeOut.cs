@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Scripts.UI
+{
+    public class FadeOut : MonoBehaviour
+    {
+        void Start()
+        {
+        }
+
+        void OnDestroy()
+        {
+        }
+    }
+}

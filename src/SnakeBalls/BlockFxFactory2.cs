@@ -1,0 +1,52 @@
+using UnityEngine;
+
+namespace SnakeBalls
+{
+	/// <summary>
+	/// Pool of break effects used when a normal block is destroyed.
+	/// </summary>
+	[AddComponentMenu("SnakeBalls/BlockFxFactory2")]
+	public class BlockFxFactory2 : UniPool.Pool<BlockFxBroken>
+	{
+		public BlockFxBroken blockFxModel;
+		public Transform blockFxsRoot;
+
+		private static BlockFxFactory2 instance;
+		public static BlockFxFactory2 Instance
+		{
+			get { return instance; }
+		}
+
+		public BlockFxBroken CreateBlockFx()
+		{
+			BlockFxBroken blockFx = CreatePoolInstance();
+			blockFx.transform.SetParent(blockFxsRoot, false);
+			return blockFx;
+		}
+
+		/// <summary>
+		/// Singleton guard: only the first instance keeps itself and builds the pool.
+		/// </summary>
+		protected override void Awake()
+		{
+			if (instance == null)
+			{
+				instance = this;
+				base.Awake();
+			}
+			else
+			{
+				Debug.LogWarning("A singleton can only be instantiated once!");
+				Object.Destroy(gameObject);
+			}
+		}
+		
+		private void OnDestroy()
+		{
+			if (instance == this)
+			{
+				instance = null;
+			}
+		}
+	}
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Serialization;
+using Scripts.Core.Message;
+
+namespace SnakeBalls
+{
+	[SelectionBase, ExecuteInEditMode]
+	[AddComponentMenu("SnakeBalls/BulletItem")]
+	public class BulletItem : SpawnItem
+	{
+
+		[SerializeField]
+		private int value;
+
+		public SphereCollider sphereCollider;
+		public int Code;
+		public bool isAlive;
+
+		public int Value
+		{
+			get { return value; }
+			set
+			{
+				if (this.value != value)
+				{
+					this.value = value;
+				}
+			}
+		}
+
+		public virtual void Hit()
+		{
+			DestroyPoolInstance();
+		}
+
+		private void OnDestroy()
+		{
+			
+		}
+
+		private void Update()
+		{
+			if (isAlive)
+			{
+				// The step is per frame rather than per second, so the bullet's speed depends on
+				// frame rate.
+				transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + BallMovementManager.Instance.VerticalSpeed * 0.05f); 
+			}
+			// A bullet is released once it is more than 40 units ahead of the main ball on z.
+			if (transform.position.z - BallSnake.Instance.MainBall.transform.position.z > 40)
+			{
+				isAlive = false;
+				DestroyPoolInstance();
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace UnityHTTP
+{
+	/// <summary>
+	/// Takes no arguments and returns nothing.
+	/// </summary>
+	public delegate void ContentsChangedDelegate ();
+}
