@@ -2,15 +2,6 @@ using Scripts.Core.Message;
 using System.Collections;
 
 
-public enum ChallengeState
-{
-    Init,
-    Processing,
-    Completed,
-    Rewarded
-}
-
-
 /// <summary>
 /// A single challenge: it runs Init → Processing → Completed → Rewarded, and subclasses hook the
 /// virtual On* methods.

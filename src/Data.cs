@@ -36,16 +36,12 @@ public enum SkinClass
     GRADUAL,
     TEXTURE
 }
-public enum TOUCHTYPE
-{
-    FINGER = 0,
-    MOUSE
-}
 /// <summary>
-/// Starts at one; zero matches no cell type.
+/// EMPTY is zero: an empty cell, and the flag of a default RowData.
 /// </summary>
 public enum DATATYPE
 {
+    EMPTY = 0,
     BLOCK = 1,    //普通格子
     WALL,    //墙
     FOOD,    //食物

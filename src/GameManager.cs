@@ -4,25 +4,15 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Scripts.Core.Scene;
 using Scripts.GameLogic.Managers;
-using Scripts.GameLogic.Views;
 using UnityEngine;
 using UnityEngine.UI;
-using RotaryHeart.Lib.SerializableDictionary;
-using Scripts.Analysis;
 using UnityEngine.SceneManagement;
 using SnakeBalls;
-using Scripts.Core.Audio;
-using Scripts.Core.Item;
 using Scripts.Core.Message;
 using Scripts.UI;
 using Scripts.Utils;
-using Scene = Scripts.Core.Scene.Scene;
 using Random = UnityEngine.Random;
-using Scripts.GameLogic.Models;
 using System.Linq;
-using SnakeBalls.Effects;
-using Scripts.GameLogic.SealSystem;
-using UnityEngine.Rendering;
 
 [SerializeField]
 public class GameManager : MonoBehaviour

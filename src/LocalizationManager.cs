@@ -14,6 +14,14 @@ public class LocalizationManager : MonoBehaviour
 		Others = 1
 	}
 
+	/// <summary>
+	/// Language constants compared with Language.
+	/// </summary>
+	public static class DataType
+	{
+		public const SystemLanguage CHN = SystemLanguage.Chinese;
+	}
+
 	private static LocalizationManager _instance = null;
 
 	private SystemLanguage _language;

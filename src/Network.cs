@@ -698,7 +698,7 @@ public class Network
     {
         try
         {
-            string hostname = "www.baidu.com";
+            string hostname = string.IsNullOrEmpty(NetworkConfig.GAME_SERVER_URL) ? "www.baidu.com" : new Uri(NetworkConfig.GAME_SERVER_URL).Host;
             System.Net.IPAddress[] addrs = System.Net.Dns.GetHostAddresses(hostname);
             if (addrs[0].AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6)
             {

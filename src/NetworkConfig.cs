@@ -8,31 +8,39 @@ public class NetworkConfig
 
     public static string SIGN_KEY = "YOUR_SIGN_KEY";         // 附近的人的加密秘钥
 
+    // The stand-in server's base address (e.g. "http://127.0.0.1:5080/"); when set it replaces the scheme and host of every URL below.
+    public static string GAME_SERVER_URL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+
+    private static string Host(string url)
+    {
+        return string.IsNullOrEmpty(GAME_SERVER_URL) ? url : GAME_SERVER_URL;
+    }
+
     public static string CommUrl()
     {
         if (Configs.Instance.IsDevServer)
         {
-            return "http://dev.game-server.example/";
+            return Host("http://dev.game-server.example/");
         }
-        return "http://game-server.example/";
+        return Host("http://game-server.example/");
     }
 
     public static string CDNUrl()
     {
         if (Configs.Instance.IsDevServer)
         {
-            return "http://dev.game-server.example/";
+            return Host("http://dev.game-server.example/");
         }
-        return "http://cdn.game-server.example/";
+        return Host("http://cdn.game-server.example/");
     }
 
     public static string PayUrl()
     {
         if (Configs.Instance.IsDevServer)
         {
-            return "http://dev.game-server.example/";
+            return Host("http://dev.game-server.example/");
         }
-        return "http://pay.game-server.example/";
+        return Host("http://pay.game-server.example/");
     }
 
     /// <summary>
@@ -40,7 +48,7 @@ public class NetworkConfig
     /// </summary>
     public static string AdReportUrl()
     {
-        return "http://ad-report.example/";
+        return Host("http://ad-report.example/");
     }
 
     /// <summary>
@@ -48,16 +56,16 @@ public class NetworkConfig
     /// </summary>
     public static string AdConfigUrl()
     {
-        return "http://203.0.113.10:8015/";
+        return Host("http://203.0.113.10:8015/");
     }
 
     public static string AdReleaseConfigUrl()
     {
         if (Network.Instance.IsIpv6Network)
         {
-            return "https://api-v6.game-server.example/";
+            return Host("https://api-v6.game-server.example/");
         }
-        return "https://api.game-server.example/";
+        return Host("https://api.game-server.example/");
     }
 
     /// <summary>
@@ -116,9 +124,9 @@ public class NetworkConfig
 
     // ==========log==========
 
-    public static string REPORT_API_URL = "http://logs.game-server.example/logstores/checkout_log/track?APIVersion=0.6.0";   // 上报游戏log
+    public static string REPORT_API_URL { get { return Host("http://logs.game-server.example/") + "logstores/checkout_log/track?APIVersion=0.6.0"; } }   // 上报游戏log
 
-    public static string REPORT_COMMENT_URL = "http://logs.game-server.example/logstores/comment_log/track?APIVersion=0.6.0";     // 上报游戏评论状况
+    public static string REPORT_COMMENT_URL { get { return Host("http://logs.game-server.example/") + "logstores/comment_log/track?APIVersion=0.6.0"; } }     // 上报游戏评论状况
 
-    public static string REPORT_AD_LOG_URL = "http://logs.game-server.example/logstores/ad_log/track?APIVersion=0.6.0";            // 上报广告log
+    public static string REPORT_AD_LOG_URL { get { return Host("http://logs.game-server.example/") + "logstores/ad_log/track?APIVersion=0.6.0"; } }            // 上报广告log
 }

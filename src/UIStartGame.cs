@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Scripts.Core.Audio;
 using Scripts.Core.Message;
 using Scripts.Core.Scene;
 using SnakeBalls;

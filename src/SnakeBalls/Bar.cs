@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using SnakeSpace.Configs;
 using Scripts.Core.Message;
 using UnityEngine.Events;
-using DG.Tweening.Plugins.Options;
 
 namespace SnakeBalls
 {

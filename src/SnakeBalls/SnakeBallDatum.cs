@@ -4,11 +4,11 @@ using UnityEngine;
 namespace SnakeBalls
 {
     /// <summary>
-    /// None is zero, so it is the default orientation mode.
+    /// AlwaysUp is zero, so it is the default orientation mode.
     /// </summary>
     public enum ESnakeOrientationMode
     {
-        None,
+        AlwaysUp,
         LookNextBall,
         FollowTangent
     }

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Scripts.Core.Scene;
-using Scripts.Core.SoundManager;
-using UnityStandardAssets.ImageEffects;
 using DG.Tweening;
 
 namespace Scripts.Scenes

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Scripts.Core.Message;
 using Scripts.GameLogic.Managers;
-using Scripts.GameLogic.Managers.DataManager;
 using Scripts.Utils;
 using UnityEngine;
 using UnityEngine.UI;
