@@ -10,10 +10,15 @@ namespace UnityEngine
         internal bool _destroyed;
         private string _name;
 
+        // A component's name is its object's name.
         public string name
         {
-            get { return _name; }
-            set { _name = value; }
+            get { return this is Component c && c._gameObject != null ? c._gameObject._name : _name; }
+            set
+            {
+                if (this is Component c && c._gameObject != null) c._gameObject._name = value;
+                else _name = value;
+            }
         }
 
         public static implicit operator bool(Object o)
@@ -45,7 +50,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return _name;
+            return name;
         }
 
         public static void Destroy(Object obj, float t = 0f)
@@ -68,6 +73,11 @@ namespace UnityEngine
             return (T)Engine.Instantiate(original, null);
         }
 
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Engine.Instantiate(original, null, position, rotation, true);
+        }
+
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Engine.Instantiate(original, parent);
@@ -75,11 +85,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            var clone = (T)Engine.Instantiate(original, null);
-            var t = Engine.TransformOf(clone);
-            t.position = position;
-            t.rotation = rotation;
-            return clone;
+            return (T)Engine.Instantiate(original, null, position, rotation, true);
         }
 
         public static Object Instantiate(Object original)
@@ -101,6 +107,8 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject _gameObject;
+        // Lifecycle state kept by the engine (never copied by Instantiate).
+        internal bool _awoken, _started, _enabledSent;
 
         public GameObject gameObject
         {
@@ -172,6 +180,11 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
+        public static void print(object message)
+        {
+            Debug.Log(message);
+        }
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Engine.StartCoroutine(this, routine, null);
@@ -211,7 +224,8 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> _components = new List<Component>();
-        private bool _activeSelf = true;
+        internal bool _activeSelf = true;
+        internal bool _prefab;
 
         public GameObject() : this("New Game Object")
         {
@@ -341,15 +355,28 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Coroutine
+    public sealed class Coroutine : YieldInstruction
     {
         internal IEnumerator _routine;
         internal string _methodName;
         internal MonoBehaviour _owner;
-        internal bool _done;
+        internal bool _done, _nested;
+        internal int _lastFrame;
+        internal double _waitUntil = -1;
+        internal Coroutine _waitFor;
+        internal YieldInstruction _waitObj;
     }
 
     public class YieldInstruction
+    {
+        // A yielded instruction holds its coroutine while this is true (DOTween's WaitForCompletion).
+        internal virtual bool keepWaiting
+        {
+            get { return false; }
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
     {
     }
 

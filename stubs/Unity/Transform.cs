@@ -28,6 +28,7 @@ namespace UnityEngine
             Vector3 pos = position;
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;
+            bool wasActive = gameObject.activeInHierarchy;
             if (_parent != null) _parent._children.Remove(this);
             _parent = newParent;
             if (_parent != null) _parent._children.Add(this);
@@ -38,12 +39,40 @@ namespace UnityEngine
                 Vector3 ps = _parent != null ? _parent.lossyScale : Vector3.one;
                 _localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
-            Engine.OnParentChanged(this);
+            Engine.OnParentChanged(this, wasActive);
         }
 
         private static float Div(float a, float b)
         {
             return b == 0f ? a : a / b;
+        }
+
+        public bool IsChildOf(Transform other)
+        {
+            for (var t = this; t != null; t = t._parent)
+            {
+                if (t == other) return true;
+            }
+            return false;
+        }
+
+        // Removes this transform from its parent's children (used when destroyed).
+        internal void Detach()
+        {
+            if (_parent != null) _parent._children.Remove(this);
+        }
+
+        // Moves parent, children and TRS onto a new transform (AddComponent<RectTransform>).
+        internal void MoveTo(Transform t)
+        {
+            t._parent = _parent;
+            if (_parent != null) _parent._children[_parent._children.IndexOf(this)] = t;
+            t._children.AddRange(_children);
+            foreach (var c in _children) c._parent = t;
+            _children.Clear();
+            t._localPosition = _localPosition;
+            t._localRotation = _localRotation;
+            t._localScale = _localScale;
         }
 
         public Transform root
