@@ -1,15 +1,6 @@
-// Stand-in for Unity's UI: graphics (Graphic, Text, Image, RawImage), mesh effects and UIVertex; they hold values and draw nothing.
+// Stand-in for Unity's UI: graphics (Graphic, Text, Image, RawImage), mesh effects; they hold values and draw nothing.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-
-namespace UnityEngine
-{
-    public struct UIVertex
-    {
-        public Vector3 position;
-        public Color32 color;
-    }
-}
 
 namespace UnityEngine.UI
 {

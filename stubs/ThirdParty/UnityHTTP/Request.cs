@@ -66,7 +66,7 @@ namespace UnityHTTP
                 {
                     response = null;
                 }
-                MainThread.Post(() => callback?.Invoke(this));
+                UnityEngine.Engine.Post(() => callback?.Invoke(this));
             });
         }
     }
