@@ -152,7 +152,11 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get; private set; } = RuntimePlatform.WindowsEditor;
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        // The machine's language (LANG): Chinese for zh, else English.
+        public static SystemLanguage systemLanguage
+        {
+            get { return System.Globalization.CultureInfo.CurrentUICulture.Name.StartsWith("zh") ? SystemLanguage.Chinese : SystemLanguage.English; }
+        }
         public static int targetFrameRate { get; set; } = -1;
         public static bool isQuitting { get; private set; }
 
@@ -281,7 +285,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        // Stand-in only: Debug.Log prints to stdout only when this is true.
+        // Stand-in only: Debug.Log and LogWarning print only when this is true; errors always print.
         public static bool Verbose;
 
         public static void Log(object message)
@@ -291,7 +295,7 @@ namespace UnityEngine
 
         public static void LogWarning(object message)
         {
-            Console.Error.WriteLine(message);
+            if (Verbose) Console.Error.WriteLine(message);
         }
 
         public static void LogError(object message)

@@ -1,0 +1,140 @@
+// The host program: starts the server stand-in, loads the scene, runs frames at 60 a second and takes commands on standard input.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using SnakeBalls;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    private const float Frame = 1f / 60f;
+    private static Vector3 _finger = new Vector3(375f, 300f, 0f);
+
+    public static void Main(string[] args)
+    {
+        string data = null, server = null;
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] == "--data") data = args[i + 1];
+            if (args[i] == "--server") server = args[i + 1];
+        }
+        if (server == null) server = StartServer();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
+        Application.SetDataPath(data ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "snake-" + Guid.NewGuid().ToString("N")));
+        Scene.Build();
+        Run(1f);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            var parts = line.Trim().Split(' ', 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "wait":
+                    Run(float.Parse(arg, CultureInfo.InvariantCulture));
+                    break;
+                case "drag":
+                    if (!Input.GetMouseButton(0))
+                    {
+                        Input.SetMouse(_finger, true);
+                        Run(Frame);
+                    }
+                    _finger.x += float.Parse(arg, CultureInfo.InvariantCulture);
+                    Input.SetMouse(_finger, true);
+                    Run(Frame);
+                    break;
+                case "release":
+                    Input.SetMouse(_finger, false);
+                    Run(Frame);
+                    break;
+                case "click":
+                    var target = GameObject.Find(arg);
+                    Console.WriteLine(target != null && PointerInput.Click(target) ? "clicked " + arg : "nothing to click at " + arg);
+                    Run(Frame);
+                    break;
+                case "screen":
+                    Console.Write(Screen());
+                    break;
+                case "quit":
+                    Engine.SendQuit();
+                    return;
+                case "":
+                    break;
+                default:
+                    Console.WriteLine("commands: wait S, drag DX, release, click PATH, screen, quit");
+                    break;
+            }
+            Console.Out.Flush();
+        }
+    }
+
+    // Runs frames of 1/60 s for that long.
+    private static void Run(float seconds)
+    {
+        for (float t = 0f; t < seconds - 1e-4f; t += Frame)
+        {
+            Engine.Step(Frame);
+            Thread.Sleep(0);
+        }
+    }
+
+    private static string StartServer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        new Thread(() => GameServer.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
+        for (int i = 0; i < 100; i++)
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", port)) break;
+            }
+            catch (SocketException)
+            {
+                Thread.Sleep(50);
+            }
+        }
+        return "http://127.0.0.1:" + port + "/";
+    }
+
+    // The renderer's stand-in: the open dialogs with their visible texts and buttons, and the game's numbers.
+    public static string Screen()
+    {
+        var sb = new StringBuilder();
+        var canvas = GameObject.Find("UI_Canvas");
+        foreach (Transform dialog in canvas.transform)
+        {
+            if (!dialog.gameObject.activeInHierarchy) continue;
+            sb.Append("[").Append(dialog.name).Append("]");
+            foreach (var text in dialog.GetComponentsInChildren<Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text)) sb.Append(" ").Append(text.name).Append("=\"").Append(text.text).Append("\"");
+            }
+            sb.AppendLine();
+            var buttons = dialog.GetComponentsInChildren<Button>();
+            if (buttons.Length > 0)
+            {
+                sb.Append("  buttons:");
+                foreach (var b in buttons) sb.Append(" ").Append(Path(b.transform));
+                sb.AppendLine();
+            }
+        }
+        var game = GameManager.GetInstance();
+        sb.Append("score ").Append(GameManager.score).Append(", snake ").Append(BallSnake.Instance.BallCount)
+            .Append(", coins ").Append(game.TotalCoin).Append(", running ").Append(GameManager.isGameStart).AppendLine();
+        return sb.ToString();
+    }
+
+    private static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+    }
+}
