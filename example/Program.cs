@@ -54,7 +54,7 @@ public static class Program
                     Run(Frame);
                     break;
                 case "click":
-                    var target = GameObject.Find(arg);
+                    var target = Find(arg);
                     Console.WriteLine(target != null && PointerInput.Click(target) ? "clicked " + arg : "nothing to click at " + arg);
                     Run(Frame);
                     break;
@@ -130,7 +130,34 @@ public static class Program
         var game = GameManager.GetInstance();
         sb.Append("score ").Append(GameManager.score).Append(", snake ").Append(BallSnake.Instance.BallCount)
             .Append(", coins ").Append(game.TotalCoin).Append(", running ").Append(GameManager.isGameStart).AppendLine();
+        sb.Append("skin ").Append(SkinManager.Instance.SelectedSkinId).Append(", ball ").Append(BallSkin()).AppendLine();
         return sb.ToString();
+    }
+
+    // The main ball's texture or colour, as its renderer holds it.
+    private static string BallSkin()
+    {
+        if (BallSnake.Instance.Balls.Count == 0) return "-";
+        var block = BallSnake.Instance.MainBall._sphere.GetComponent<MeshRenderer>().propertyBlock;
+        if (block == null) return "-";
+        if (block.GetTexture("_MainTex") != null) return block.GetTexture("_MainTex").name;
+        var c = block.GetColor("_Color");
+        return string.Format("#{0:X2}{1:X2}{2:X2}", (int)Math.Round(c.r * 255), (int)Math.Round(c.g * 255), (int)Math.Round(c.b * 255));
+    }
+
+    // PATH#N: the Nth active object at PATH, where a list repeats names.
+    private static GameObject Find(string path)
+    {
+        int hash = path.LastIndexOf('#');
+        if (hash < 0) return GameObject.Find(path);
+        string prefix = path.Substring(0, hash);
+        var root = GameObject.Find(prefix.Split('/')[0]);
+        int n = int.Parse(path.Substring(hash + 1));
+        foreach (var t in root == null ? new Transform[0] : root.GetComponentsInChildren<Transform>())
+        {
+            if (Path(t) == prefix && --n == 0) return t.gameObject;
+        }
+        return null;
     }
 
     private static string Path(Transform t)

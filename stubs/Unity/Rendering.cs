@@ -105,6 +105,16 @@ namespace UnityEngine
         {
             _values[name] = value;
         }
+
+        public Color GetColor(string name)
+        {
+            return _values.TryGetValue(name, out var v) && v is Color c ? c : Color.black;
+        }
+
+        public Texture GetTexture(string name)
+        {
+            return _values.TryGetValue(name, out var v) ? v as Texture : null;
+        }
     }
 
     public class Mesh : Object
