@@ -118,6 +118,10 @@ public static class Program
             {
                 if (!string.IsNullOrEmpty(text.text)) sb.Append(" ").Append(text.name).Append("=\"").Append(text.text).Append("\"");
             }
+            foreach (var bar in dialog.GetComponentsInChildren<UIProgressBar>()) sb.Append(" ").Append(bar.name).Append("=").Append(Mathf.RoundToInt(bar.progress * 100f)).Append("%");
+            // The challenge banner is an image: shown while it is below the place it is parked at.
+            var tip = dialog.GetComponent<Scripts.UI.UIGameplaying>()?.challengeCompletedTipRectTransform;
+            if (tip != null && tip.anchoredPosition.y < tip.rect.height) sb.Append(" challengeCompletedTip");
             sb.AppendLine();
             var buttons = dialog.GetComponentsInChildren<Button>();
             if (buttons.Length > 0)
