@@ -1,4 +1,6 @@
 using System;
+using AdSdk;
+using Scripts.Core.Message;
 using UnityEngine;
 
 /// <summary>
@@ -21,6 +23,8 @@ public class AdManager : MonoBehaviour
 	private float _timeInterval = 60f;
 
 	private bool _bannerEnable = true;
+
+	private AdUnit _video, _interstitial1, _interstitial2, _banner;
 
 	public int GameInterval
 	{
@@ -100,6 +104,22 @@ public class AdManager : MonoBehaviour
 
 	private void Init()
 	{
+		_video = new AdUnit(AdKind.RewardedVideo);
+		_video.OnAdLoaded += HandleRewardBasedVideoLoaded;
+		_video.OnAdOpening += HandleRewardBasedVideoOpened;
+		_video.OnAdStarted += HandleRewardBasedVideoStarted;
+		_video.OnAdRewarded += HandleRewardBasedVideoRewarded;
+		_video.OnAdClosed += HandleRewardBasedVideoClosed;
+		_interstitial1 = new AdUnit(AdKind.Interstitial);
+		_interstitial1.OnAdLoaded += HandleOnAdLoaded;
+		_interstitial1.OnAdClosed += HandleOnAdClosed;
+		_interstitial2 = new AdUnit(AdKind.Interstitial);
+		_interstitial2.OnAdLoaded += HandleOnAdLoaded;
+		_interstitial2.OnAdClosed += HandleOnAdClosed;
+		_banner = new AdUnit(AdKind.Banner);
+		_banner.OnAdLoaded += HandleAdLoaded;
+		_banner.OnAdClosed += HandleAdClosed;
+		_banner.OnAdLeavingApplication += HandleAdLeftApplication;
 	}
 
 	private void Update()
@@ -110,15 +130,17 @@ public class AdManager : MonoBehaviour
 
 	public void RequestVideoAd()
 	{
+		_video.Load();
 	}
 
 	public bool IsRewardVideoAdsAvaliable()
 	{
-		return false;
+		return _video.IsLoaded();
 	}
 
 	public void ShowVideoAd()
 	{
+		_video.Show();
 	}
 
 	public static AdManager GetInstance()
@@ -159,18 +181,25 @@ public class AdManager : MonoBehaviour
 		Debug.Log("torlatia ads: HandleRewardBasedVideoStarted");
 	}
 
+	public void HandleRewardBasedVideoRewarded(object sender, EventArgs args)
+	{
+		// UISkinNode sets CurrentVideoSkinId when it starts a skin video (UISkin clears it); any other video is the revive's.
+		MessageHandler.Instance.notify(SkinManager.Instance.CurrentVideoSkinId != -1 ? Messages.WATCH_VIDEO_SKIN_SUCCESS : Messages.REWARD_AD_SUCCESS);
+	}
+
 	public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
 	{
+		RequestVideoAd();
 	}
 
 	public bool IsInterstitial1Avaliable()
 	{
-		return false;
+		return _interstitial1.IsLoaded();
 	}
 
 	public bool IsInterstitial2Avaliable()
 	{
-		return false;
+		return _interstitial2.IsLoaded();
 	}
 
 	public bool NeedShowInterstitial()
@@ -182,15 +211,27 @@ public class AdManager : MonoBehaviour
 
 	public bool ShowInterstitial()
 	{
-		return false;
+		if (_hasRemovedAd || !NeedShowInterstitial() || !(IsInterstitial1Avaliable() || IsInterstitial2Avaliable()))
+		{
+			return false;
+		}
+		AdUnit ad = IsInterstitial1Avaliable() ? _interstitial1 : _interstitial2;
+		ad.Show();
+		ad.Load();
+		// The game count and the seconds are counted again from this ad.
+		_lastAdGameInterval = 0;
+		_lastAdInterval = 0;
+		return true;
 	}
 
 	public void RequestInterstitial1()
 	{
+		_interstitial1.Load();
 	}
 
 	public void RequestInterstitial2()
 	{
+		_interstitial2.Load();
 	}
 
 	public void HandleOnAdLoaded(object sender, EventArgs args)
@@ -210,6 +251,11 @@ public class AdManager : MonoBehaviour
 
 	public void RequestBanner()
 	{
+		if (!_hasRemovedAd && _bannerEnable)
+		{
+			_banner.Load();
+			_banner.Show();
+		}
 	}
 
 	public void HandleAdLoaded(object sender, EventArgs args)

@@ -217,7 +217,10 @@ public class Network
     public static void DealWithAdConfigs(Hashtable response)
     {
         Hashtable data = (Hashtable)response["data"];
-       
+        AdManager.GetInstance().GameInterval = (int)data["GameInterval"];
+        AdManager.GetInstance().TimeInterval = Convert.ToSingle(data["TimeInterval"]);
+        AdManager.GetInstance().BannerEnable = (bool)data["BannerEnable"];
+        AdManager.GetInstance().ReliveTime = (int)data["ReliveTime"];
     }
 
     public static void CreateOrderCallback(Hashtable response)
