@@ -279,6 +279,11 @@ public class Network
             cellInfos.Add(cellInfo);
         }
         DailyRewardManager.Instance.SetDailyRewards(cellInfos);
+        // The menu may have asked for the dialog before this answer came.
+        if (GameObject.Find("UI_Canvas/GameStartUI") != null)
+        {
+            WindowManager.Instance.ShowDailyReward();
+        }
     }
 
     //	领取每日奖励

@@ -22,7 +22,7 @@ namespace UnityEngine
         // Called once a frame after Update/LateUpdate and coroutines (DOTween updates here).
         public static event Action<float> OnFrame;
 
-        // Queues an action for the main thread; it runs at the start of a later frame (thread-safe).
+        // Queues an action for the main thread; it runs in a later frame, after that frame's Starts (thread-safe).
         public static void Post(Action action)
         {
             lock (_posted)
@@ -36,6 +36,7 @@ namespace UnityEngine
         {
             Time.BeginFrame(deltaTime);
             Input.BeginFrame();
+            RunStarts();
             while (true)
             {
                 Action a;
@@ -46,7 +47,6 @@ namespace UnityEngine
                 }
                 Guard(a);
             }
-            RunStarts();
             _fixedAccum += deltaTime;
             for (int n = 0; _fixedAccum >= FixedStep - 1e-6 && n < 10; n++)
             {
