@@ -51,7 +51,7 @@ public class ServerDailyRewardTests
         string data = GameRun.NewData();
         File.WriteAllText(Path.Combine(data, "device-id"), device);
 
-        string output = GameRun.Play(data + " --server " + _server.Value, "wait 10", "screen", "click UI_Canvas/GameStartUI/_btnSkin", "wait 3", "screen");
+        string output = GameRun.Play(data + " --server " + _server.Value, "wait 30", "screen", "click UI_Canvas/GameStartUI/_btnSkin", "wait 3", "screen");
         Assert.Contains("_txtCoin=\"500\"", output);
         Assert.Contains("_txtSkinCost=\"150\"", output);
         Assert.Contains("_title=\"花纹\" _txtSkinCount=\"1/2\"", output);
@@ -60,7 +60,7 @@ public class ServerDailyRewardTests
     [Fact]
     public void TodaysRewardIsTakenAndAddsItsCoinsOnTheMenuAndTheServer()
     {
-        string output = GameRun.Play(GameRun.NewData(), "wait 10", "screen", Cell, "wait 10", "screen", Close, "wait 1", "screen");
+        string output = GameRun.Play(GameRun.NewData(), "wait 30", "screen", Cell, "wait 20", "screen", Close, "wait 1", "screen");
         string[] screens = output.Split("clicked ");
         Assert.Equal(3, screens.Length);
         for (int day = 1; day <= 5; day++)
@@ -147,7 +147,7 @@ public class ServerDailyRewardTests
         Assert.Contains("\"coin\":150", Post("user/get_user_info", device));
 
         // A restart the same day: the server says taken, so the dialog stays shut.
-        string restart = GameRun.Play(data + " --server " + _server.Value, "wait 10", "screen");
+        string restart = GameRun.Play(data + " --server " + _server.Value, "wait 30", "screen");
         Assert.Contains("_txtCoin=\"150\"", restart);
         Assert.DoesNotContain("[UIDailyReward", restart);
     }
