@@ -74,13 +74,16 @@ public static class Program
         }
     }
 
-    // Runs frames of 1/60 s for that long.
+    // Runs frames of 1/60 s for that long, at 60 a second.
     private static void Run(float seconds)
     {
-        for (float t = 0f; t < seconds - 1e-4f; t += Frame)
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        int frames = (int)Math.Round(seconds / Frame);
+        for (int i = 1; i <= frames; i++)
         {
             Engine.Step(Frame);
-            Thread.Sleep(0);
+            int ahead = (int)(i * Frame * 1000f - clock.ElapsedMilliseconds);
+            if (ahead > 0) Thread.Sleep(ahead);
         }
     }
 
