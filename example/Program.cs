@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -24,6 +25,8 @@ public static class Program
             if (args[i] == "--data") data = args[i + 1];
             if (args[i] == "--server") server = args[i + 1];
         }
+        // GAME_CENTER=off: the player is signed out of the sign-in service, so signing in fails.
+        Social.SignInSucceeds = Environment.GetEnvironmentVariable("GAME_CENTER") != "off";
         if (server == null) server = StartServer();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
         Application.SetDataPath(data ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "snake-" + Guid.NewGuid().ToString("N")));
@@ -91,16 +94,11 @@ public static class Program
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         new Thread(() => GameServer.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
+        // Waits for the port to listen; a connection made while HttpListener.Start runs can crash it.
         for (int i = 0; i < 100; i++)
         {
-            try
-            {
-                using (new TcpClient("127.0.0.1", port)) break;
-            }
-            catch (SocketException)
-            {
-                Thread.Sleep(50);
-            }
+            if (Array.Exists(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(), e => e.Port == port)) break;
+            Thread.Sleep(50);
         }
         return "http://127.0.0.1:" + port + "/";
     }
@@ -118,6 +116,7 @@ public static class Program
             {
                 if (!string.IsNullOrEmpty(text.text)) sb.Append(" ").Append(text.name).Append("=\"").Append(text.text).Append("\"");
             }
+            foreach (var toggle in dialog.GetComponentsInChildren<Toggle>()) sb.Append(" ").Append(toggle.name).Append(toggle.isOn ? "=on" : "=off");
             sb.AppendLine();
             var buttons = dialog.GetComponentsInChildren<Button>();
             if (buttons.Length > 0)
@@ -130,6 +129,8 @@ public static class Program
         var game = GameManager.GetInstance();
         sb.Append("score ").Append(GameManager.score).Append(", snake ").Append(BallSnake.Instance.BallCount)
             .Append(", coins ").Append(game.TotalCoin).Append(", running ").Append(GameManager.isGameStart).AppendLine();
+        var sound = SoundManager.GetInstance();
+        sb.Append("effects ").Append(sound._effectSource.mute ? "muted" : "on").Append(", music ").Append(sound._bgmSource.mute ? "muted" : "on").AppendLine();
         return sb.ToString();
     }
 

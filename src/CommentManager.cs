@@ -72,6 +72,7 @@ public class CommentManager : MonoBehaviour
     {
         if (NeedToShowCommentDialog())
         {
+            WindowManager.Instance.ShowCommentDialog();
         }
     }
 

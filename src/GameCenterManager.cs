@@ -55,6 +55,7 @@ public class GameCenterManager : MonoBehaviour
 		// retry.
 		if (_hasRequestAuthenticated && !GameCenterState)
 		{
+			WindowManager.Instance.HideLoadingProgress();
 			NeedOpenGameCenter();
 			return;
 		}

@@ -379,6 +379,11 @@ public class GameManager : MonoBehaviour
         food.Value = targetV.value;
 
         food.Code = code;
+        // The tutorial watches the foods, blocks and star blocks; pooled ones are listed once.
+        if (!allFoods.Contains(food.transform))
+        {
+            allFoods.Add(food.transform);
+        }
 
         return food;
     }
@@ -829,6 +834,11 @@ public class GameManager : MonoBehaviour
         block.SetBlockColor(targetV[index].value, (targetV[index].flag == DATATYPE.STARBLOCK ? true : false), targetV[index].flag);
 
         block.Code = code;
+        List<Transform> guideList = targetV[index].flag == DATATYPE.STARBLOCK ? allStarBlocks : allBlocks;
+        if (!guideList.Contains(trans))
+        {
+            guideList.Add(trans);
+        }
 
         // In review mode a movable row's blocks swing left by leftInterval and right by
         // rightInterval, forever. Each leg lasts interval / 1.5 seconds.

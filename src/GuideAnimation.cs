@@ -36,9 +36,6 @@ public class GuideAnimation : MonoBehaviour
         // A second instance logs an error but still replaces the first as the one GetInstance
         // returns.
         instance = this;
-        // Sets the first-run flag every time this wakes, so DoGuideLogic shows the tutorial on
-        // each load until the guide clears the flag to 0.
-        PlayerPrefs.SetInt("FirstStartGame", 1);
     }
 
     public static GuideAnimation GetInstance()

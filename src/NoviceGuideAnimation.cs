@@ -52,6 +52,11 @@ public class NoviceGuideAnimation : MonoBehaviour
 
     void Update()
     {
+        // The tips for food, blocks and star blocks show as they come near while the run goes on.
+        if (GameManager.isGameStart)
+        {
+            checkTouchs();
+        }
         // Any key or touch closes the panel, but only after the one-second delay set in
         // showGuidePanel.
         if (Input.anyKeyDown) //hide当前字面
@@ -64,6 +69,7 @@ public class NoviceGuideAnimation : MonoBehaviour
             bool[] g = new bool[Guides.Length + 1];
             setActiveState(g); //all guide hide
             GameManager.isGameStart = true;
+            canHideGuide = false;
 
             bool checkend = true;
             // The tutorial ends only once every guide type has been shown at least once.
@@ -113,6 +119,11 @@ public class NoviceGuideAnimation : MonoBehaviour
 
     private void showGuidePanel(GUIDETYPE num)
     {
+        // One panel at a time: none opens over a shown one.
+        if (GameManager.isGameStart == false)
+        {
+            return;
+        }
         bool showSucess = showGuide(num);
         if (showSucess) //显示引导面板才停止游戏播放
         {
@@ -130,6 +141,11 @@ public class NoviceGuideAnimation : MonoBehaviour
 
     private void checkTouchs()
     {
+        // Good luck comes after the food, block and star block tips have been shown.
+        if (showGuideState[(int)GUIDETYPE.TOUCHFOOD] && showGuideState[(int)GUIDETYPE.TOUCHBLOCK] && showGuideState[(int)GUIDETYPE.TOUCHSTARBLOCK])
+        {
+            showGuidePanel(GUIDETYPE.GOODLUCK);
+        }
         Transform transform = BallSnake.Instance.MainBall.transform;
         for (int i = 0; i < GameManager.allBlocks.Count; i++)
         {

@@ -145,6 +145,8 @@ public class PurchaseManager : MonoBehaviour
 
     public void RestoreProduct()
     {
+        // The spinner closes when the store answers.
+        AppStore.RestoreTransactions(success => HideLodingProgress());
     }
 
     public void PurchaseSuccess(string deviceId, string orderId, int amount)

@@ -31,13 +31,14 @@ public class ShareManager : MonoBehaviour
 
     public void Init()
     {
-        _onShareSuccess = new OnShareSuccess(OnNativeShareSuccess);
-        _onShareCancel = new OnShareCancel(OnNativeShareCancel);
+        NativeShareSheet.onShareSuccess = OnNativeShareSuccess;
+        NativeShareSheet.onShareCancel = OnNativeShareCancel;
     }
 
     public void NativeShare(string text, Texture2D texture = null)
     {
         Debug.Log("NativeShare");
+        NativeShareSheet.Share(text, texture);
     }
     void OnNativeShareSuccess(string result)
     {

@@ -100,10 +100,14 @@ namespace UnityEngine
             callback?.Invoke(true);
         }
 
+        // The board opens over the game in a later frame, with the scores reported by then.
         public static void ShowLeaderboardUI()
         {
-            if (Scores.Count == 0) Console.WriteLine("[leaderboard] no scores");
-            foreach (var kv in Scores) Console.WriteLine("[leaderboard] " + kv.Key + ": " + kv.Value);
+            Engine.Post(() =>
+            {
+                if (Scores.Count == 0) Console.WriteLine("[leaderboard] no scores");
+                foreach (var kv in Scores) Console.WriteLine("[leaderboard] " + kv.Key + ": " + kv.Value);
+            });
         }
 
         private class LocalUser : ILocalUser

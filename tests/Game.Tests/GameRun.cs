@@ -19,6 +19,12 @@ public static class GameRun
     // Plays the commands on the data folder and returns all the program printed.
     public static string Play(string data, params string[] commands)
     {
+        return PlayWith(null, data, commands);
+    }
+
+    // As Play, with one NAME=VALUE more in the game's environment (e.g. LANG=zh_CN.UTF-8).
+    public static string PlayWith(string env, string data, params string[] commands)
+    {
         var start = new ProcessStartInfo("dotnet", "Example.dll --data " + data)
         {
             WorkingDirectory = AppContext.BaseDirectory,
@@ -27,6 +33,7 @@ public static class GameRun
             RedirectStandardError = true,
         };
         start.Environment["LANG"] = "en_US.UTF-8";
+        if (env != null) start.Environment[env.Split('=')[0]] = env.Split('=')[1];
         using (var process = Process.Start(start))
         {
             var error = process.StandardError.ReadToEndAsync();
