@@ -130,6 +130,26 @@ public static class Program
         var game = GameManager.GetInstance();
         sb.Append("score ").Append(GameManager.score).Append(", snake ").Append(BallSnake.Instance.BallCount)
             .Append(", coins ").Append(game.TotalCoin).Append(", running ").Append(GameManager.isGameStart).AppendLine();
+        if (BallSnake.Instance.BallCount > 0 && game.CurrentCameraType == CameraType.NORMAL) sb.AppendLine(Track(BallSnake.Instance.MainBall.transform.position));
+        return sb.ToString();
+    }
+
+    // The track just ahead of the head, nearest row first, lanes x = -2..2: a block's count (* for a star), +food, | a wall.
+    private static string Track(Vector3 head)
+    {
+        var rows = new System.Collections.Generic.SortedDictionary<int, string[]>();
+        void Put(Transform t, string text, float dx)
+        {
+            int row = Mathf.FloorToInt(t.position.z), lane = Mathf.RoundToInt(t.position.x - dx) + 2;
+            if (row < Mathf.FloorToInt(head.z) || row > head.z + 3 || lane < 0 || lane > 4) return;
+            if (!rows.TryGetValue(row, out var cells)) rows[row] = cells = new[] { " .", " .", " .", " .", " ." };
+            cells[lane] = dx == 0 ? text.PadLeft(2) : cells[lane] + text;
+        }
+        foreach (var b in BlockFactory.Instance.blocksRoot.GetComponentsInChildren<Block>()) Put(b.transform, (b.furyBlock ? "*" : "") + b.blockValue.text, 0);
+        foreach (var f in BallItemFactory.Instance.ballItemsRoot.GetComponentsInChildren<BallItem>()) Put(f.transform, "+" + f.Value, 0);
+        foreach (var w in BarFactory.Instance.barsRoot.GetComponentsInChildren<Bar>()) Put(w.transform, "|", 0.5f);
+        var sb = new StringBuilder("head x ").Append(head.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(", ahead:");
+        foreach (var r in rows) sb.Append(" z").Append(r.Key).Append(" [").Append(string.Join(" ", r.Value)).Append("]");
         return sb.ToString();
     }
 

@@ -234,13 +234,11 @@ namespace SnakeBalls
 				// Keeps the old head's lateral position, so the snake does not jump sideways.
 				newPosition.x = prePosition.x;
 
-				// mainBall still refers to the removed ball at this point. SetMainBall below then
-				// switches to balls[0].
-				mainBall.movementController.Position_Physical = newPosition;
+				balls[0].movementController.Position_Physical = newPosition;
 				points[0] = newPosition;
 
-				UpdateSnake();
 				SetMainBall();
+				UpdateSnake();
 			}
 			OnSnakeLengthChange();			
 			// The consumed ball goes back to the pool last, after the length change has been

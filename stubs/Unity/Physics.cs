@@ -189,6 +189,24 @@ namespace UnityEngine
                 else if (axis == 1) motion.y = 0;
                 else motion.z = 0;
                 flags |= axis == 1 ? (sign > 0 ? CollisionFlags.Below : CollisionFlags.Above) : CollisionFlags.Sides;
+                // The capsule is round: touching an edge off its centre, the motion slides along its side instead of stopping.
+                Bounds ob = hit.bounds, now = bounds;
+                int p = 2 - axis;
+                if (axis != 1 && (now.center[p] < ob.min[p] || now.center[p] > ob.max[p]))
+                {
+                    float side = now.center[p] < ob.min[p] ? -1f : 1f;
+                    float d = side < 0 ? ob.min[p] - now.center[p] : now.center[p] - ob.max[p], r = now.extents[p];
+                    normal[p] = side * d;
+                    normal[axis] = sign * (float)Math.Sqrt(Math.Max(0f, r * r - d * d));
+                    normal = normal.normalized;
+                    motion[axis] = m * (1f - travel);
+                    motion -= Math.Min(0f, Vector3.Dot(motion, normal)) * normal;
+                    if (motion[axis] * m > 0f)
+                    {
+                        motion[p] += side * Math.Min(Math.Abs(motion[axis]), r - d + 2f * Skin);
+                        motion[axis] = 0f;
+                    }
+                }
                 hits.Add(new ControllerColliderHit { collider = hit, controller = this, normal = normal, point = transform.position - normal * radius, moveDirection = dir });
             }
             float dt = Time.deltaTime;
