@@ -15,7 +15,7 @@ public class AdsTests
         // A tap on the game-over screen every second: the first death revives, the second has no revive left.
         var commands = new List<string> { "click UI_Canvas/GameStartUI/_btnStart", "wait 2", "drag 50", "release" };
         for (int i = 0; i < 120; i++) commands.AddRange(new[] { "wait 1", "screen", "click UI_Canvas/GameRebornUI/_btnRebornClick" });
-        string play = GameRun.Play(GameRun.NewData(), commands.ToArray());
+        string play = GameRun.Play(GameRun.NewData(true), commands.ToArray());
         int ad = play.IndexOf("[ad] rewarded video shown");
         Assert.True(ad > 0, play);
         Assert.Single(Regex.Matches(play, @"\[ad\]"));

@@ -36,7 +36,7 @@ public class ChallengeTests : IDisposable
         try
         {
             Assert.StartsWith("listening on", server.StandardOutput.ReadLine());
-            string data = GameRun.NewData();
+            string data = GameRun.NewData(true);
             Application.SetDataPath(data);
             PlayerPrefs.SetString("ChallengeSystemStateInfo", NearlyDone);
             string args = data + " --server http://127.0.0.1:" + port + "/";
@@ -50,7 +50,7 @@ public class ChallengeTests : IDisposable
             string log = server.StandardOutput.ReadToEnd();
 
             Assert.Contains("headerText=\"New challenge 11\" detailText=\"Score 300 points within 2 games\"", played);
-            Assert.Matches("challengeCompletedTip.*\\n(\\[.*\\n)*score .*running True", played);
+            Assert.Matches("challengeCompletedTip.*\\n(?:(?!score ).*\\n)*score .*running True", played);
             Match reward = Regex.Match(log, "achieve_complete .* \\+(\\d+) coins=(\\d+)");
             Assert.True(reward.Success, log);
             int coin = int.Parse(reward.Groups[1].Value);

@@ -8,11 +8,16 @@ using Xunit;
 
 public static class GameRun
 {
-    // A fresh data folder: a new player.
-    public static string NewData()
+    // A fresh data folder: a new player; one who has played the tutorial through when tutorialDone.
+    public static string NewData(bool tutorialDone = false)
     {
         string dir = Path.Combine(Path.GetTempPath(), "snake-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
+        if (tutorialDone)
+        {
+            UnityEngine.Application.SetDataPath(dir);
+            UnityEngine.PlayerPrefs.SetInt("FirstStartGame", 0);
+        }
         return dir;
     }
 

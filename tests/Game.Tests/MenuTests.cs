@@ -41,7 +41,7 @@ public class MenuTests
         Assert.DoesNotContain("[SettingUI]", After(run, "clicked " + Settings + "_btnDarkClose"));
 
         string again = GameRun.Play(data, "screen", "click UI_Canvas/GameStartUI/_btnSetting", "wait 0.5", "screen");
-        Assert.StartsWith("effects muted, music on", After(again, "running False\n"));
+        Assert.Matches("running False\nskin .*\neffects muted, music on", again);
         Assert.Contains("_toggleSound=off _toggleMusic=on", again);
     }
 
