@@ -56,36 +56,17 @@ public class AdsTests
     [Fact]
     public void EachSkinVideoCountsForItsSkinAndTheLastUnlocksIt()
     {
-        Application.SetDataPath(GameRun.NewData());
-        NetworkConfig.GAME_SERVER_URL = "http://127.0.0.1:9/";
-        var skins = new GameObject("SkinManager", typeof(SkinManager)).GetComponent<SkinManager>();
-        skins.Init();
-        new GameObject("AdManager", typeof(AdManager));
-        var nodeObject = new GameObject("UISkinNode");
-        nodeObject.SetActive(false);
-        var node = nodeObject.AddComponent<UISkinNode>();
-        node._skinId = 3;
-        var heard = new List<Messages>();
-        DelegateDef.Handler revive = o => heard.Add(Messages.REWARD_AD_SUCCESS);
-        // What UISkin does on the message.
-        DelegateDef.Handler skin = o =>
-        {
-            heard.Add(Messages.WATCH_VIDEO_SKIN_SUCCESS);
-            skins.AddWatchVideoTime(skins.CurrentVideoSkinId);
-        };
-        MessageHandler.Instance.addListener(Messages.REWARD_AD_SUCCESS, revive);
-        MessageHandler.Instance.addListener(Messages.WATCH_VIDEO_SKIN_SUCCESS, skin);
-        Assert.Equal(2, skins.GetNeedWatchVideoTime(3));
-        node.SkinBtnClicked();
-        Engine.Step(0.02f);
-        Assert.Equal(1, skins.GetNeedWatchVideoTime(3));
-        Assert.False(skins.HasThisSkin(3));
-        node.SkinBtnClicked();
-        Engine.Step(0.02f);
-        Assert.True(skins.HasThisSkin(3));
-        Assert.Equal(new[] { Messages.WATCH_VIDEO_SKIN_SUCCESS, Messages.WATCH_VIDEO_SKIN_SUCCESS }, heard);
-        MessageHandler.Instance.removeListener(Messages.REWARD_AD_SUCCESS, revive);
-        MessageHandler.Instance.removeListener(Messages.WATCH_VIDEO_SKIN_SUCCESS, skin);
-        Object.DestroyImmediate(nodeObject);
+        const string Node = "click UI_Canvas/UISkin(Clone)/_content/UISkinCell(Clone)/_content/UISkinNode(Clone)/_btnSkin#3";
+        string play = GameRun.Play(GameRun.NewData(true), "click UI_Canvas/GameStartUI/_btnSkin", "wait 1", "screen",
+            Node, "wait 1", "screen", Node, "wait 1", "screen");
+        string[] screens = play.Split("clicked UI_Canvas/UISkin(Clone)/_content/UISkinCell(Clone)/_content/UISkinNode(Clone)/_btnSkin#3");
+        Assert.Equal(3, screens.Length);
+        Assert.Contains("_videoTime=\"2\"", screens[0]);
+        Assert.Contains("_videoTime=\"1\"", screens[1]);
+        Assert.Equal(2, Regex.Matches(play, @"\[ad\] rewarded video shown").Count);
+        Assert.DoesNotContain("_videoTime=", screens[2]);
+        Assert.Contains("_txtSkinCount=\"2/3\"", screens[2]);
+        Assert.Contains("upload_skin_info device=", screens[2]);
+        Assert.Matches("upload_skin_info .*skins=1,3", play);
     }
 }
