@@ -90,7 +90,8 @@ public static class Program
         }
     }
 
-    private static string StartServer()
+    // Starts the server stand-in in this process on a free loopback port and returns its address.
+    public static string StartServer()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();

@@ -4,10 +4,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Threading;
 using Scripts.GameLogic.Managers;
 using Scripts.Utils;
 using UnityEngine;
@@ -19,16 +16,7 @@ public class ServerDailyRewardTests
     private const string Close = "click UI_Canvas/UIDailyReward(Clone)/_btnDarkClose";
 
     // One server stand-in for these tests, on a free loopback port, shared by several runs.
-    private static readonly Lazy<string> _server = new Lazy<string>(() =>
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        new Thread(() => GameServer.Main(new[] { port.ToString() })) { IsBackground = true }.Start();
-        Thread.Sleep(300);
-        return "http://127.0.0.1:" + port + "/";
-    });
+    private static readonly Lazy<string> _server = new Lazy<string>(Program.StartServer);
 
     // Posts "key=value" fields for a device to the server stand-in and returns its answer.
     private static string Post(string path, string device, params string[] fields)
