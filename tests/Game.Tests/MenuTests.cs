@@ -94,11 +94,14 @@ public class MenuTests
     {
         string run = GameRun.Play(GameRun.NewData(), "click UI_Canvas/GameStartUI/_btnShare", "click UI_Canvas/GameStartUI/_btnRemoveAd",
             "wait 0.2", "screen", "click UI_Canvas/UIMessageBox(Clone)/_btnDarkClose", "click UI_Canvas/GameStartUI/_btnShop", "wait 0.2",
-            "screen", "click UI_Canvas/UICharge/_btnClose", "click UI_Canvas/GameStartUI/_btnPurchase", "wait 0.2", "screen");
+            "click UI_Canvas/UICharge/_content/UIChargeCell/_btnIAP", "wait 0.2", "screen", "click UI_Canvas/UIMessageBox(Clone)/_btnDarkClose",
+            "click UI_Canvas/UICharge/_btnClose", "click UI_Canvas/GameStartUI/_btnPurchase", "wait 0.2", "screen");
         Assert.Contains("[share] 只有1%的人能玩到1000分", run);
         Assert.Contains("_message=\"You have purchased this product!\"", run);
         Assert.DoesNotContain("[UILoadProgress", run);
-        Assert.Contains("[UICharge]", After(run, "clicked UI_Canvas/GameStartUI/_btnShop"));
+        string pack = After(run, "clicked UI_Canvas/UICharge/_content/UIChargeCell/_btnIAP");
+        Assert.Contains("[UICharge]", pack);
+        Assert.Contains("_message=\"充值功能暂未开放\"", pack);
         string closed = After(run, "clicked UI_Canvas/UICharge/_btnClose");
         Assert.DoesNotContain("[UICharge]", closed);
         Assert.Contains("_message=\"充值功能暂未开放\"", closed);
