@@ -47,10 +47,11 @@ public static class ChallengeConfigHelper
 	}
 
 	/// <summary>
-	/// Writes the cached table, or reads it first if nothing has been loaded yet.
+	/// Writes the cached table; nothing is written while no read has got the file's headers.
 	/// </summary>
 	public static void SaveConfig()
 	{
+		if (string.IsNullOrEmpty(fieldHeaderLine)) return;
 		WriteConfigs(_localConfigs);
 	}
 
@@ -88,9 +89,8 @@ public static class ChallengeConfigHelper
 		ChallengeConfigProto[] localConfigs = new ChallengeConfigProto[configs.Length - 3];
 		for (int i = 3; i < configs.Length; i++)
 		{
-			// A plain comma split, so text fields cannot contain commas without moving the later
-			// columns.
-			string[] parts = configs[i].Split(new string[] { "," }, StringSplitOptions.None);
+			// Commas split the columns; a field that holds commas is written in quotes.
+			string[] parts = StringUtils.SplitTableLine(configs[i]);
 			ChallengeConfigProto cc = new ChallengeConfigProto();
 			cc.challengeId = int.Parse(parts[0]);
 			cc.challengeType = int.Parse(parts[1]);
@@ -119,10 +119,10 @@ public static class ChallengeConfigHelper
 			infos.Add(string.Join(",", new string[] {
 				cc.challengeId.ToString(),
 				cc.challengeType.ToString(),
-				cc.description,
-				cc.param1,
-				cc.param2,
-				cc.param3
+				StringUtils.ToTableField(cc.description),
+				StringUtils.ToTableField(cc.param1),
+				StringUtils.ToTableField(cc.param2),
+				StringUtils.ToTableField(cc.param3)
 			}));
 		}
 		ConfigurationUtils.WriteFile("/Tables/Challenge/challenge.txt", infos.ToArray());

@@ -29,8 +29,12 @@ public static class ChallengeFactory
 
     public static ChallengeBase CreateChallenge(int challengeId, ChallengePersistentInfo challengePersistentInfo)
     {
-        // The config is read without a null check, so an unknown id throws here.
+        // An unknown id gives null, as an unregistered type does.
         ChallengeConfigProto challengeConfig = ChallengeConfigHelper.GetConfigById(challengeId);
+        if (challengeConfig == null)
+        {
+            return null;
+        }
         ChallengeType challengeType = (ChallengeType)(challengeConfig.challengeType);
         // The stored integer is cast to the enum without a range check; an unregistered value
         // falls through to the null return.

@@ -47,6 +47,8 @@ public static class ChallengeGroupConfigHelper
 
 	public static void SaveConfig()
 	{
+		// A failed read leaves an empty table and no headers: writing them would wipe the file.
+		if (string.IsNullOrEmpty(fieldHeaderLine)) return;
 		WriteConfigs(_localConfigs);
 	}
 

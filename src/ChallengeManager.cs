@@ -174,6 +174,7 @@ public class ChallengeManager
 
 		// 切换挑战任务
 		int challengeId = currentChallengeSequence[currentChallengeIndex];
+		currentChallenge.Release();
 		// A switched-in challenge always starts fresh: zero progress, Init state, no custom info.
 		currentChallenge = ChallengeFactory.CreateChallenge(
 			challengeId,
@@ -300,7 +301,7 @@ public class ChallengeManager
 
 		// Example: server orderId 12 against local 9 applies the server state; server 7 against
 		// local 9 uploads the local state.
-		if (serverChallengeSystemPersistentInfo.currentChallengePersistentInfo.orderId > currentChallenge.orderId)
+		if (currentChallenge == null || serverChallengeSystemPersistentInfo.currentChallengePersistentInfo.orderId > currentChallenge.orderId)
 		{
 			// 当角色在本机为新设备或新浏览器时，以服务端同步并覆盖本地
 			if (currentChallenge != null)

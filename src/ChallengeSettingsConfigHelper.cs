@@ -46,6 +46,8 @@ public static class ChallengeSettingsConfigHelper
 
 	public static void SaveConfig()
 	{
+		// A failed read leaves an empty table and no headers: writing them would wipe the file.
+		if (string.IsNullOrEmpty(fieldHeaderLine)) return;
 		WriteConfigs(_localConfigs);
 	}
 

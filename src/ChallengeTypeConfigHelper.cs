@@ -43,6 +43,8 @@ public static class ChallengeTypeConfigHelper
 
 	public static void SaveConfig()
 	{
+		// A failed read leaves an empty table and no headers: writing them would wipe the file.
+		if (string.IsNullOrEmpty(fieldHeaderLine)) return;
 		WriteConfigs(_localConfigs);
 	}
 
@@ -79,7 +81,7 @@ public static class ChallengeTypeConfigHelper
 		ChallengeTypeConfigProto[] localConfigs = new ChallengeTypeConfigProto[configs.Length - 3];
 		for (int i = 3; i < configs.Length; i++)
 		{
-			string[] parts = configs[i].Split(new string[] { "," }, StringSplitOptions.None);
+			string[] parts = StringUtils.SplitTableLine(configs[i]);
 			ChallengeTypeConfigProto cc = new ChallengeTypeConfigProto();
 			cc.challengeType = int.Parse(parts[0]);
 			cc.description = parts[1];
@@ -105,10 +107,10 @@ public static class ChallengeTypeConfigHelper
 			ChallengeTypeConfigProto cc = configs[i];
 			infos.Add(string.Join(",", new string[] {
 				cc.challengeType.ToString(),
-				cc.description,
-				cc.param1,
-				cc.param2,
-				cc.param3
+				StringUtils.ToTableField(cc.description),
+				StringUtils.ToTableField(cc.param1),
+				StringUtils.ToTableField(cc.param2),
+				StringUtils.ToTableField(cc.param3)
 			}));
 		}
 		ConfigurationUtils.WriteFile("/Tables/Challenge/challengeType.txt", infos.ToArray());

@@ -40,13 +40,17 @@ public static class ConfigurationUtils
         string initPath = GetInitPath(relativePath);
         // WWW is needed because on Android StreamingAssets lies inside the APK and File cannot
         // read it.
-        WWW www = new WWW(initPath);
-        // Blocks the calling thread until the read finishes.
-        while (!www.isDone){}
-        FileInfo fileInfo = new FileInfo(filePath);
-        // Creates missing parent folders and does nothing if they exist.
-        fileInfo.Directory.Create();
-        File.WriteAllBytes(filePath, www.bytes);
+        using (WWW www = new WWW(initPath))
+        {
+            // Blocks the calling thread until the read finishes.
+            while (!www.isDone){}
+            // A failed read writes nothing, so a later call tries the copy again.
+            if (!string.IsNullOrEmpty(www.error)) return;
+            FileInfo fileInfo = new FileInfo(filePath);
+            // Creates missing parent folders and does nothing if they exist.
+            fileInfo.Directory.Create();
+            File.WriteAllBytes(filePath, www.bytes);
+        }
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ public class DeviceManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the component set in Awake. Before that, it falls back to creating one with new.
+	/// Returns the component set in Awake. Before that, it makes one on a new GameObject.
 	/// </summary>
 	public static DeviceManager Instance
 	{
@@ -48,7 +48,7 @@ public class DeviceManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				_instance = new DeviceManager();
+				_instance = new GameObject("DeviceManager").AddComponent<DeviceManager>();
 			}
 			return _instance;
 		}

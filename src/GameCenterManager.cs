@@ -70,7 +70,7 @@ public class GameCenterManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				_instance = new GameCenterManager();
+				_instance = new GameObject("GameCenterManager").AddComponent<GameCenterManager>();
 			}
 			return _instance;
 		}

@@ -76,7 +76,7 @@ public class LocalizationManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				_instance = new LocalizationManager();
+				_instance = new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
 			}
 			return _instance;
 		}

@@ -54,7 +54,10 @@ public class Network
     public static string GetRandomString(int length, bool useLow, string custom)
     {
         byte[] buffer = new byte[4];
-        new RNGCryptoServiceProvider().GetBytes(buffer);
+        using (var rng = new RNGCryptoServiceProvider())
+        {
+            rng.GetBytes(buffer);
+        }
         System.Random ran = new System.Random(BitConverter.ToInt32(buffer, 0));
 
         string result = null;
@@ -191,8 +194,6 @@ public class Network
             {
                 Debug.LogWarning(request.response.Text);
                 Hashtable response = (Hashtable)JSON.JsonDecode(request.response.Text, ref success);
-                string message = (string)response["message"];
-                int code = int.Parse(response["code"].ToString());
 
                 if (!success)
                 {
@@ -201,6 +202,8 @@ public class Network
                 }
                 else
                 {
+                    string message = (string)response["message"];
+                    int code = int.Parse(response["code"].ToString());
                     if (callback != null)
                     {
                         callback(response);
@@ -716,7 +719,6 @@ public class Network
             {
                 IsIpv6Network = false;
             }
-            IsIpv6Network = false;
         }
         catch (Exception)
         {

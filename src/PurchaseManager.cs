@@ -43,7 +43,7 @@ public class PurchaseManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new PurchaseManager();
+                _instance = new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
             }
 
             return _instance;

@@ -24,7 +24,7 @@ public class ShareManager : MonoBehaviour
         get
         {
             if (_instance == null)
-                _instance = new ShareManager();
+                _instance = new GameObject("ShareManager").AddComponent<ShareManager>();
             return _instance;
         }
     }

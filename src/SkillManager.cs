@@ -32,7 +32,7 @@ public class SkillManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new SkillManager();
+                _instance = new GameObject("SkillManager").AddComponent<SkillManager>();
             }
 
             return _instance;

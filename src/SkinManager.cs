@@ -75,7 +75,7 @@ public class SkinManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new SkinManager();
+                _instance = new GameObject("SkinManager").AddComponent<SkinManager>();
             }
 
             return _instance;

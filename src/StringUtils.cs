@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 
 public static class StringUtils
 {
@@ -43,5 +45,51 @@ public static class StringUtils
         // ToString also follows the current culture; the text must be read back under the same
         // culture to round-trip.
         return string.Join(arraySeperator, floats.Select(f => f.ToString()).ToArray());
+    }
+
+    /// <summary>
+    /// Splits a table line on commas; a field in double quotes may hold commas, and "" in it is one quote.
+    /// </summary>
+    public static string[] SplitTableLine(string line)
+    {
+        var parts = new List<string>();
+        var field = new StringBuilder();
+        bool quoted = false;
+        for (int i = 0; i < line.Length; i++)
+        {
+            char c = line[i];
+            if (c == '"' && quoted && i + 1 < line.Length && line[i + 1] == '"')
+            {
+                field.Append(c);
+                i++;
+            }
+            else if (c == '"' && (quoted || field.Length == 0))
+            {
+                quoted = !quoted;
+            }
+            else if (c == ',' && !quoted)
+            {
+                parts.Add(field.ToString());
+                field.Length = 0;
+            }
+            else
+            {
+                field.Append(c);
+            }
+        }
+        parts.Add(field.ToString());
+        return parts.ToArray();
+    }
+
+    /// <summary>
+    /// Quotes a field that holds a comma or a quote, so that SplitTableLine reads it back whole.
+    /// </summary>
+    public static string ToTableField(string field)
+    {
+        if (field == null || field.IndexOfAny(new char[] { ',', '"' }) < 0)
+        {
+            return field;
+        }
+        return "\"" + field.Replace("\"", "\"\"") + "\"";
     }
 }

@@ -40,8 +40,10 @@ public class TrackingManager
 
     public void RecordEvent(string eventId, string paramName, string value)
     {
-        AndroidJavaClass themis = new AndroidJavaClass("com.torlatia.jumpball.UnityBridge");
-        themis.CallStatic("trackEvent", eventId, paramName, value);
+        using (AndroidJavaClass themis = new AndroidJavaClass("com.torlatia.jumpball.UnityBridge"))
+        {
+            themis.CallStatic("trackEvent", eventId, paramName, value);
+        }
 
     }
 

@@ -208,7 +208,7 @@ public class WindowManager
         if (_loadingProgress != null)
         {
             _loadingProgress.gameObject.SetActive(false);
-            MonoBehaviour.DestroyImmediate(_loadingProgress);
+            MonoBehaviour.DestroyImmediate(_loadingProgress.gameObject);
         }
     }
 

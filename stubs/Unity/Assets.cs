@@ -60,7 +60,7 @@ namespace UnityEngine
     }
 
     // Reads a local file (a path or a file:// URL) at once; other URLs are not served.
-    public class WWW
+    public class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -86,6 +86,10 @@ namespace UnityEngine
         public static string UnEscapeURL(string s)
         {
             return WebUtility.UrlDecode(s);
+        }
+
+        public void Dispose()
+        {
         }
     }
 

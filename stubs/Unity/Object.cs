@@ -21,9 +21,10 @@ namespace UnityEngine
             }
         }
 
+        // A destroyed object, or a component made with new (on no GameObject), counts as null.
         public static implicit operator bool(Object o)
         {
-            return !ReferenceEquals(o, null) && !o._destroyed;
+            return !ReferenceEquals(o, null) && !o._destroyed && !(o is Component c && c._gameObject == null);
         }
 
         public static bool operator ==(Object a, Object b)

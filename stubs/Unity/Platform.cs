@@ -321,9 +321,13 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args)
+        {
+        }
+
+        public void Dispose()
         {
         }
 

@@ -238,13 +238,21 @@ public class ChallengeTests : IDisposable
     {
         ChallengeConfigHelper.LoadConfigs();
         ChallengeSettingsConfigHelper.LoadConfigs();
-        var config = (Hashtable)JSON.JsonDecode("{\"achievement\":[{\"id\":1,\"type\":1,\"params\":[\"2\"]}],\"rewardLowerLimit\":30,\"rewardUpperLimit\":31}");
+        var config = (Hashtable)JSON.JsonDecode("{\"achievement\":[{\"id\":1,\"type\":1,\"params\":[\"2\"]},{\"id\":2,\"type\":4,\"params\":[\"10\",\"{\\\"a\\\":1,\\\"b\\\":2}\"]}]," +
+            "\"rewardLowerLimit\":30,\"rewardUpperLimit\":31}");
         ChallengeHelper.SyncServerChallengeConfig(config);
         try
         {
             Assert.Equal("2", ChallengeConfigHelper.GetConfigById(1).param1);
             Assert.Contains("1,1,完成1局游戏,2,,", File.ReadAllLines(Path.Combine(Application.persistentDataPath, "Tables/Challenge/challenge.txt")));
             Assert.InRange(ChallengeHelper.GetRandomReward(), 30, 31);
+            // A parameter that holds commas comes back whole from the saved tables.
+            ChallengeTypeConfigHelper.GetConfigById(2).param1 = "{\"a\":1,\"b\":2}";
+            ChallengeTypeConfigHelper.SaveConfig();
+            ChallengeConfigHelper.LoadConfigs();
+            ChallengeTypeConfigHelper.LoadConfigs();
+            Assert.Equal(("10", "{\"a\":1,\"b\":2}", ""), (ChallengeConfigHelper.GetConfigById(2).param1, ChallengeConfigHelper.GetConfigById(2).param2, ChallengeConfigHelper.GetConfigById(2).param3));
+            Assert.Equal(("{\"a\":1,\"b\":2}", "目标列表"), (ChallengeTypeConfigHelper.GetConfigById(2).param1, ChallengeTypeConfigHelper.GetConfigById(2).param2));
         }
         finally
         {
@@ -252,6 +260,25 @@ public class ChallengeTests : IDisposable
             Application.SetDataPath(GameRun.NewData());
             ChallengeConfigHelper.LoadConfigs();
             ChallengeSettingsConfigHelper.LoadConfigs();
+            ChallengeTypeConfigHelper.LoadConfigs();
+        }
+    }
+
+    [Fact]
+    public void TheServersStateIsTakenWhenTheSavedOneCouldNotLoad()
+    {
+        PlayerPrefs.SetString("ChallengeSystemStateInfo", NearlyDone.Replace("[12,", "[99,"));
+        var manager = new ChallengeManager();
+        manager.Init();
+        try
+        {
+            Assert.Null(manager.GetCurrentChallenge());
+            manager.HandleChallengeSystemStateInfoFromServer((Hashtable)JSON.JsonDecode(NearlyDone));
+            Assert.Equal((12, 299), (manager.GetCurrentChallenge().challengeConfig.challengeId, manager.GetCurrentChallenge().progress));
+        }
+        finally
+        {
+            manager.Release();
         }
     }
 }

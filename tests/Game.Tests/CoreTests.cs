@@ -1,4 +1,7 @@
 using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using Scripts.Core.Message;
 using UnityEngine;
 using Xunit;
@@ -45,5 +48,34 @@ public class CoreTests
         Assert.Equal((2, 1, 5, 3, ChallengeState.Completed, "{\"n\":1}"), (back.currentGroupId, back.currentChallengeIndex,
             back.currentChallengePersistentInfo.orderId, back.currentChallengePersistentInfo.progress,
             back.currentChallengePersistentInfo.challengeState, back.currentChallengePersistentInfo.customInfo));
+    }
+
+    [Fact]
+    public void ManagersAskedForBeforeTheSceneMadeThemKeepOneInstance()
+    {
+        var fields = new[] { typeof(GameCenterManager), typeof(LocalizationManager), typeof(DeviceManager) }
+            .Select(t => t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static)).ToArray();
+        var kept = fields.Select(f => f.GetValue(null)).ToArray();
+        foreach (var f in fields) f.SetValue(null, null);
+        try
+        {
+            LocalizationManager.Instance.Init();
+            LocalizationManager.Instance.Language = LocalizationManager.SystemLanguage.Others;
+            Assert.Equal("Finish 1 game", LocalizationManager.Instance.LocalizationString("完成1局游戏"));
+            Assert.Same(GameCenterManager.Instance, GameCenterManager.Instance);
+            Assert.Same(DeviceManager.Instance, DeviceManager.Instance);
+        }
+        finally
+        {
+            for (int i = 0; i < fields.Length; i++) fields[i].SetValue(null, kept[i]);
+        }
+    }
+
+    [Fact]
+    public void ATableWhoseSourceCannotBeReadIsNotCopiedEmpty()
+    {
+        Application.SetDataPath(GameRun.NewData());
+        ConfigurationUtils.InitFile("/Tables/missing.txt");
+        Assert.False(File.Exists(ConfigurationUtils.GetFilePath("/Tables/missing.txt")));
     }
 }

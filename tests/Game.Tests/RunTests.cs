@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Scripts.Core.Message;
+using Scripts.Core.Scene;
 using SnakeBalls;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -193,6 +194,41 @@ public class RunTests
         Assert.Equal(speed, moves.VerticalSpeed, 3);
     }
 
+    [Fact]
+    public void TheSceneHasItsCamerasAWorldRootAndDropsItsDefaultDialog()
+    {
+        Track.Start();
+        Assert.Same(GameManager.GetInstance().CanvasCamera, ScenesManager.Instance.uiCamera);
+        Assert.Same(GameManager.GetInstance().mainCamera.GetComponent<Camera>(), ScenesManager.Instance.worldCamera);
+        var scene = ScenesManager.Instance.CurrentScene();
+        var item = new GameObject("Item");
+        scene.AddWorldChild(item);
+        Assert.Same(scene.WorldRoot.transform, item.transform.parent);
+        var dialog = new GameObject("Dialog");
+        scene.AddDialog(dialog);
+        scene.RemoveDialog();
+        Assert.True(dialog == null);
+        Assert.Null(scene.GetDialog());
+        UnityEngine.Object.Destroy(item);
+    }
+
+    [Fact]
+    public void AnIpv6ServerMarksTheNetworkIpv6()
+    {
+        Track.Start();
+        string kept = NetworkConfig.GAME_SERVER_URL;
+        NetworkConfig.GAME_SERVER_URL = "http://[::1]:9/";
+        try
+        {
+            Network.Instance.CheckIpv6();
+            Assert.True(Network.Instance.IsIpv6Network);
+        }
+        finally
+        {
+            NetworkConfig.GAME_SERVER_URL = kept;
+            Network.Instance.IsIpv6Network = false;
+        }
+    }
     private static bool IsBlock(GameManager.RowData c)
     {
         return c.flag == DATATYPE.BLOCK || c.flag == DATATYPE.BLOCKWALL || c.flag == DATATYPE.STARBLOCK;

@@ -154,6 +154,7 @@ public class ServerDailyRewardTests
     [InlineData(0, 0, true, 0, 1)]
     [InlineData(3, 0, true, 3, 4)]
     [InlineData(2, 1, false, 2, 3)]
+    [InlineData(7, 0, true, 2, 3)]
     public void TheServersStateSetsTodaysDayAndWhetherItCanBeTaken(int days, int state, bool canSign, int taken, int target)
     {
         Application.SetDataPath(GameRun.NewData());

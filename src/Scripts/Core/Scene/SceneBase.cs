@@ -37,6 +37,9 @@ namespace Scripts.Core.Scene
             _dialogs = new Dictionary<string, GameObject>();
             _uiRoot = GameObject.Find("UI_Canvas");
             _shareCanvas = GameObject.Find("ShareCanvas");
+            _worldRoot = new GameObject("WorldRoot");
+            _uiCamera = ScenesManager.Instance.uiCamera;
+            _worldCamera = ScenesManager.Instance.worldCamera;
         }
 
         #region Scene相关的子层级
@@ -130,7 +133,7 @@ namespace Scripts.Core.Scene
         /// Only dialogs under UIRoot are destroyed; share-canvas dialogs are just dropped from the
         /// map and stay in the scene.
         /// </summary>
-        public virtual void RemoveDialog(string name = "defalt")
+        public virtual void RemoveDialog(string name = "default")
         {
             if (_dialogs.TryGetValue(name, out var dialog) && 
                 dialog != null)

@@ -95,6 +95,8 @@ namespace Scripts.Core.Scene
         {
             _sceneCache = new Dictionary<string, SceneBase>();
             _sceneStack = new Stack<SceneBase>();
+            _uiCamera = GameManager.GetInstance().CanvasCamera.gameObject;
+            _worldCamera = GameManager.GetInstance().mainCamera;
         }
 
         /// <summary>

@@ -84,11 +84,11 @@ namespace Scripts.GameLogic.Managers
 
 		public void InitCurrentProgress(int takenProgress)
 		{
-			// The taken count wraps into 0..DAILY_REWARD_COUNT-1, but the target uses the
-			// unwrapped value. For example, 7 gives taken 2 and target 8.
+			// The taken count wraps into 0..DAILY_REWARD_COUNT-1, and the target is the day after
+			// it. For example, 7 gives taken 2 and target 3.
 			_takenProgress = takenProgress;
 			_takenProgress %= DAILY_REWARD_COUNT;
-			_targetProgress = takenProgress + 1;
+			_targetProgress = _takenProgress + 1;
 		}
 
 		public void Init()
