@@ -336,6 +336,8 @@ public class GameManager : MonoBehaviour
                 case DATATYPE.BLOCK:
                 case DATATYPE.BLOCKWALL:
                 case DATATYPE.STARBLOCK:
+                case DATATYPE.BOMBBLOCK:
+                case DATATYPE.MAGNETBLOCK:
                     cubeExist = true;
                     break;
                 default:
@@ -718,9 +720,9 @@ public class GameManager : MonoBehaviour
         if (mainBall.position.z - floor.position.z > 10f)
         {
             // Eight floors 5 units apart span 40. When the ball is more than 10 past the current
-            // floor, that floor jumps 35 ahead, to just after the last one, and the index wraps
+            // floor, that floor jumps 40 ahead, to just after the last one, and the index wraps
             // modulo 8.
-            floor.position = new Vector3(floor.position.x, floor.position.y, floor.position.z + 35f);
+            floor.position = new Vector3(floor.position.x, floor.position.y, floor.position.z + 40f);
             lastFloorIndex = (lastFloorIndex + 1) % 8;
         }
     }
@@ -1223,10 +1225,10 @@ public class GameManager : MonoBehaviour
                             float factor = findFirstOrLastBlockLine == false ? minBarrageBlockValueFactor : minFirstAndLastBlockLineValueFactor;
 
                             var balls = BallSnake.Instance.Balls;
-                            // Special-column cap. With no balls it is 4; otherwise operator
-                            // precedence makes this balls.Count - factor, not (balls.Count - 1) *
-                            // factor. Example: 10 balls, factor 0.5 gives (int)9.5 = 9.
-                            int specialMax = balls.Count == 0 ? 4 : (int)(balls.Count - 1 * factor);
+                            // Special-column cap. With no balls it is 4; otherwise the balls
+                            // behind the head times factor. Example: 10 balls, factor 0.5 gives
+                            // (int)4.5 = 4.
+                            int specialMax = balls.Count == 0 ? 4 : (int)((balls.Count - 1) * factor);
                             minBlockValue = Mathf.Min(minBlockValue, specialMax);
                             maxBlockValue = Mathf.Min(maxBlockValue, specialMax);
                         }

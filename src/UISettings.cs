@@ -69,17 +69,17 @@ public class UISettings : MonoBehaviour
     }
 
     /// <summary>
-    /// The toggle value goes to MuteEffect as is, and isMute true is stored as SoundOn 1.
+    /// The toggle value goes to MuteEffect as is, and isOn true is stored as SoundOn 1.
     /// </summary>
-    public void ChangeSoundState(bool isMute)
+    public void ChangeSoundState(bool isOn)
     {
-        SoundManager.GetInstance().MuteEffect(isMute);
-        PlayerPrefs.SetInt("SoundOn", isMute ? 1 : 0);
+        SoundManager.GetInstance().MuteEffect(isOn);
+        PlayerPrefs.SetInt("SoundOn", isOn ? 1 : 0);
     }
 
-    public void ChangeMusicState(bool isMute)
+    public void ChangeMusicState(bool isOn)
     {
-        SoundManager.GetInstance().MuteBgm(isMute);
-        PlayerPrefs.SetInt("MusicOn", isMute ? 1 : 0);
+        SoundManager.GetInstance().MuteBgm(isOn);
+        PlayerPrefs.SetInt("MusicOn", isOn ? 1 : 0);
     }
 }

@@ -28,9 +28,11 @@ public class Follow : MonoBehaviour
 
     private void Update()
     {
-        // One waypoint per rendered frame. TargetTF is not null-checked here, unlike in
-        // FixedUpdate.
-        PosList.Add(new Vector3(TargetTF.position.x, TargetTF.position.y, TargetTF.position.z));
+        // One waypoint per rendered frame while there is a target, as in FixedUpdate.
+        if (TargetTF)
+        {
+            PosList.Add(new Vector3(TargetTF.position.x, TargetTF.position.y, TargetTF.position.z));
+        }
     }
 
     private void FixedUpdate()

@@ -397,7 +397,7 @@ namespace SnakeBalls
 							Vector3 prevDir = prevBall.transform.position - nextBall.transform.position;
 							dir = prevDir != Vector3.zero ? prevDir : Vector3.up;
 						}
-						transform.up = dir;
+						ball.transform.up = dir;
 
 						++i;
 						r = s;
@@ -657,6 +657,8 @@ namespace SnakeBalls
 			RefreshSnake();
 		}
 
+		#if UNITY_EDITOR
+		// Debug keys, for the editor only.
 		void Update()
 		{
 			if (Input.GetKeyDown(KeyCode.Space))
@@ -680,6 +682,7 @@ namespace SnakeBalls
 				Instance.CreateBullet(1);
 			}
 		}
+		#endif
 
 		public void SetMagnetic(bool isMagnetic)
 		{

@@ -75,7 +75,7 @@ namespace SnakeBalls
 			MessageHandler.Instance.addListener(Messages.SCENE_MODE_CHANGED, SceneModeChanged);
 		}
 
-		void OnDestory() {
+		void OnDestroy() {
 
 			MessageHandler.Instance.removeListener(Messages.SCENE_MODE_CHANGED, SceneModeChanged);
 

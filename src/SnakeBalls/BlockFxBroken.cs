@@ -17,10 +17,24 @@ namespace SnakeBalls
 		public float ParticleDelayTime = 1f; 			// this time is needed because of the way the sorting is script controlled
 
 		private float curTime;
+		private float intensity_save;
+
+		private void Awake()
+		{
+			// The light's own intensity, given back each time the pooled effect is reused.
+			if (GetComponent<Light>())
+			{
+				intensity_save = GetComponent<Light>().intensity;
+			}
+		}
 
 		private void OnEnable()
 		{
 			curTime = 0;
+			if (GetComponent<Light>())
+			{
+				GetComponent<Light>().intensity = intensity_save;
+			}
 		}
 
 		public void PlayEffect()

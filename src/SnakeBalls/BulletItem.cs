@@ -43,9 +43,9 @@ namespace SnakeBalls
 		{
 			if (isAlive)
 			{
-				// The step is per frame rather than per second, so the bullet's speed depends on
-				// frame rate.
-				transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + BallMovementManager.Instance.VerticalSpeed * 0.05f); 
+				// Three times the snake's speed per second: 0.05 a frame at the 60 frames a second
+				// GameManager sets.
+				transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + BallMovementManager.Instance.VerticalSpeed * 3f * Time.deltaTime); 
 			}
 			// A bullet is released once it is more than 40 units ahead of the main ball on z.
 			if (transform.position.z - BallSnake.Instance.MainBall.transform.position.z > 40)

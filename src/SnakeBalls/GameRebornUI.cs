@@ -38,6 +38,7 @@ namespace SnakeBalls
         public GameObject _rebornPanel;
 
         private float leftTime;
+        private bool _restarting;
         public Image[] _stars;
         public Image _scorebg;
         const int rebornTimer = 5; // 复活时间
@@ -371,8 +372,9 @@ namespace SnakeBalls
                 GameManager.GetInstance().CurrentRebornTime);
             GameManager.GetInstance().ResetRebornTime();
             GuideAnimation.GetInstance().isShowGameOverUI = false;
+            int lastScore = GameManager.score;
             GameManager.score = 0;
-            MessageHandler.Instance.notify(Messages.SCORE_CHANGED, -GameManager.score);
+            MessageHandler.Instance.notify(Messages.SCORE_CHANGED, -lastScore);
             //有挑战任务此时更新任务界面
             if (GameManager.GetInstance().challengeManager.IsCurrentChallengeCompleted())
             {
@@ -415,6 +417,12 @@ namespace SnakeBalls
 
         public void ReStartGame()
         {
+            // Runs once: a second tap, or the countdown, within the delay below is ignored.
+            if (_restarting)
+            {
+                return;
+            }
+            _restarting = true;
             // sizeDelta is in canvas units, so it is multiplied by the canvas scaleFactor; a
             // height of 300 at factor 2 moves the panel up 600.
             _panelTop.transform.DOMoveY(

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Scripts.Core.Message;
 using SnakeBalls;
@@ -191,6 +193,70 @@ public class RunTests
         Assert.InRange(Time.time - start, FuryManager.Instance.furyDuration - 0.1f, FuryManager.Instance.furyDuration + 0.1f);
         Assert.False(moves.Invincible);
         Assert.Equal(speed, moves.VerticalSpeed, 3);
+    }
+
+    [Fact]
+    public void FloorsLeapToJustAfterTheLastAndEachBallFacesTheOneAhead()
+    {
+        Track.Start();
+        var snake = BallSnake.Instance;
+        var floors = (List<GameObject>)typeof(GameManager).GetField("floorTotals", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameManager.GetInstance());
+        snake.MainBall.transform.position += new Vector3(0f, 0f, 20f);
+        snake.snakeOrientationMode = ESnakeOrientationMode.LookNextBall;
+        try
+        {
+            Track.Frames(0.2f);
+            for (int i = 1; i < snake.BallCount; i++) Assert.Equal(1f, snake.Balls[i].transform.up.z, 2);
+            Assert.Equal(Vector3.up, snake.transform.up);
+        }
+        finally
+        {
+            snake.snakeOrientationMode = ESnakeOrientationMode.AlwaysUp;
+        }
+        var z = floors.Select(f => f.transform.position.z).OrderBy(v => v).ToList();
+        Assert.True(z[0] > 10f);
+        Assert.All(z.Skip(1).Select((v, i) => v - z[i]), d => Assert.Equal(5f, d, 3));
+    }
+
+    [Fact]
+    public void ARestartTakesTheWholeScoreBack()
+    {
+        Track.Start();
+        GameManager.score = 7;
+        WindowManager.Instance.ShowGameRebornUI();
+        Track.Frames(0.1f);
+        object[] got = null;
+        DelegateDef.Handler handler = args => got = args;
+        MessageHandler.Instance.addListener(Messages.SCORE_CHANGED, handler);
+        GameObject.Find("UI_Canvas/GameRebornUI").GetComponent<GameRebornUI>().RestartGameImp();
+        MessageHandler.Instance.removeListener(Messages.SCORE_CHANGED, handler);
+        Assert.Equal(new object[] { -7 }, got);
+    }
+
+    [Fact]
+    public void AFollowerWithoutATargetAndADestroyedBarAreLeftAlone()
+    {
+        Track.Start();
+        var errors = new StringWriter();
+        var console = Console.Error;
+        Console.SetError(errors);
+        Track.Placed.Add(new GameObject("Follower", typeof(Rigidbody), typeof(Follow)));
+        try
+        {
+            Track.Frames(0.1f);
+        }
+        finally
+        {
+            Console.SetError(console);
+        }
+        Assert.DoesNotContain("Follow.Update", errors.ToString());
+
+        var wall = BarFactory.Instance.CreateBar().wallMat;
+        UnityEngine.Object.DestroyImmediate(wall.transform.parent.gameObject);
+        GameManager.GetInstance().SceneMode = SceneMode.LIGHT;
+        MessageHandler.Instance.notify(Messages.SCENE_MODE_CHANGED);
+        GameManager.GetInstance().SceneMode = SceneMode.DARK;
+        Assert.Same(MaterialManager.GetInstance()._wallDarkTex, wall.propertyBlock.GetTexture("_MainTex"));
     }
 
     private static bool IsBlock(GameManager.RowData c)

@@ -74,6 +74,7 @@ namespace Scripts.UI
             MessageHandler.Instance.removeListener<bool>(Messages.TOGGLE_SCORE, ToggleScore);
             MessageHandler.Instance.removeListener<bool>(Messages.MAGNET_TRIGGERED, MagnetTriggered);
             MessageHandler.Instance.removeListener<bool>(Messages.CHALLENGE_COMPLETE, OnChallengeComplete);
+            if (_itemSeq != null) _itemSeq.Kill();
         }
         
         /// <summary>
@@ -144,7 +145,8 @@ namespace Scripts.UI
             _countDown.gameObject.SetActive(true);
 
             // Blinks the icon between half and full alpha forever (-1 loops) until Update kills it
-            // when time runs out.
+            // when time runs out; a new pickup kills the previous blink first.
+            if (_itemSeq != null) _itemSeq.Kill();
             _itemSeq = DOTween.Sequence();
             _itemSeq.Append(_item.DOFade(0.5f, 0.3f));
             _itemSeq.Append(_item.DOFade(1f, 0.3f));

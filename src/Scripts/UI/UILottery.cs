@@ -187,7 +187,7 @@ namespace Scripts.UI
 
             // The first time the speed drops below SLOW_SPEED it is held at 6. In the last stage
             // it is held at 3 instead.
-            if (_scrollSpeed < SLOW_SPEED)
+            if (_scrollSpeed < SLOW_SPEED || _lastStage)
             {
                 if (!_lastStage)
                 {
