@@ -211,10 +211,10 @@ namespace SnakeBalls
 		/// example, 0-7 maps to 0, 20 maps to 2, and 64 or more maps to 8. Star blocks use index 8,
 		/// magnets 9 and bombs 10. Special types hide the number but keep the text "1".
 		/// </summary>
-		public void SetBlockColor(int num,bool isFuryBlock,DATATYPE blockType)
+		public void SetBlockColor(int count,bool isFuryBlock,DATATYPE blockType)
 		{
-			// A negative num maps to index 0.
-			int materialIndex = Mathf.Min(Mathf.Max(0,num / 8),8);
+			// A negative count maps to index 0.
+			int materialIndex = Mathf.Min(Mathf.Max(0,count / 8),8);
 
 			this._blockType = blockType;
 			this.furyBlock = isFuryBlock;
@@ -224,7 +224,7 @@ namespace SnakeBalls
 			if (this._blockType == DATATYPE.BLOCK || this._blockType == DATATYPE.BLOCKWALL)
 			{
 				this.blockValue.gameObject.SetActive(true);
-				this.blockValue.text = num.ToString();
+				this.blockValue.text = count.ToString();
 
 				if (GameManager.GetInstance().SceneMode == SceneMode.DARK)
                 {
@@ -251,7 +251,7 @@ namespace SnakeBalls
 			if(this._blockType == DATATYPE.STARBLOCK)
 			{
 				this.blockValue.gameObject.SetActive(true);
-				this.blockValue.text = num.ToString();
+				this.blockValue.text = count.ToString();
 				if (GameManager.GetInstance().SceneMode == SceneMode.DARK)
 				{
 					this.blockValue.color = MaterialManager.GetInstance()._darkFontColor[8];
@@ -272,12 +272,12 @@ namespace SnakeBalls
 		        this.blockMat.SetPropertyBlock(this.propertyBlock); 
 
 				// Each star block gets its own pooled Star; Kill releases it through flashBlock.
-				Star flag = StarFactory.Instance.CreateStar();
+				Star star = StarFactory.Instance.CreateStar();
 
-				flag.SetPosition(this.transform);
+				star.SetPosition(this.transform);
 
 				//flash star
-				this.flashBlock = flag;
+				this.flashBlock = star;
 
 				furyExist = true;
 			}

@@ -15,7 +15,7 @@ namespace SnakeBalls
 
 		public Block block;
 		
-		private int hitTime = 0;
+		private int hitCount = 0;
 		private Vector3 normal;
 		/// <summary>
 		/// Both enter and stay route here, so a ball resting against a block can hit it on several
@@ -110,9 +110,9 @@ namespace SnakeBalls
 
 				// This reads the text after BrokenCube, which has already killed the block and
 				// returned it to the pool.
-				int num = int.Parse(text.text);
+				int count = int.Parse(text.text);
 
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < count; i++)
 				{
 					ball.Hit(block, true);
 				}
@@ -131,40 +131,40 @@ namespace SnakeBalls
 
 			// Throws if the text is not an integer, which is the case after a special type leaves
 			// it as "1" and the number hidden.
-			int num = int.Parse(text.text);
+			int count = int.Parse(text.text);
 
 			if (BallMovementManager.Instance.Invincible) // Invincibility
 			{
 				CubeBroken();
 				// Instant kill scores the whole remaining count. For example, a block showing 12
 				// adds 12.
-				GameManager.score += num;
-				MessageHandler.Instance.notify<int>(Messages.SCORE_CHANGED, num);
+				GameManager.score += count;
+				MessageHandler.Instance.notify<int>(Messages.SCORE_CHANGED, count);
 				block.Kill();
 				return false;
 			}
 			else if (BallMovementManager.Instance.directMode) // Direct mode
 			{
 				CubeBroken();
-				GameManager.score += num;
-				MessageHandler.Instance.notify<int>(Messages.SCORE_CHANGED, num);
+				GameManager.score += count;
+				MessageHandler.Instance.notify<int>(Messages.SCORE_CHANGED, count);
 				block.Kill();
 				return false;
 			}
 
-			num --;
+			count --;
 			//Adapet cube's material while the number of cube was modified
 			if (!block.furyBlock) 
-				block.SetBlockColor(num, false, block._blockType);
+				block.SetBlockColor(count, false, block._blockType);
 
 			//调整Cube的显示
-			text.text = num.ToString();
+			text.text = count.ToString();
 
 			GameManager.score++;
 
 			MessageHandler.Instance.notify<int>(Messages.SCORE_CHANGED, 1);
 
-			if (num <= 0)
+			if (count <= 0)
 			{
 				CubeBroken();
 				block.Kill();
@@ -172,7 +172,7 @@ namespace SnakeBalls
 			else
 			{
 				// The hit effect plays on every third hit: 0, 3, 6 and so on.
-				if (hitTime % 3 == 0)
+				if (hitCount % 3 == 0)
 				{
 					Vector3 BallSnakePosition = BallSnake.Instance.MainBall.transform.position;
 
@@ -196,9 +196,9 @@ namespace SnakeBalls
 				SoundManager.GetInstance().PlayBrokenAudio();
 
 				// The hit sound pitch index rises with consecutive hits and is capped at 10.
-				SoundManager.GetInstance().PlayhitAudio((hitTime < 10) ? hitTime : 10);
+				SoundManager.GetInstance().PlayhitAudio((hitCount < 10) ? hitCount : 10);
 
-				hitTime++;
+				hitCount++;
 			}
 
 			return true;
@@ -234,9 +234,9 @@ namespace SnakeBalls
             }
 
 			//Communication with Audio
-			SoundManager.GetInstance().PlayhitAudio((hitTime < 10) ? hitTime : 10);
+			SoundManager.GetInstance().PlayhitAudio((hitCount < 10) ? hitCount : 10);
 
-			hitTime = 0;
+			hitCount = 0;
 
 			// reset the block, for pooling
 			block.DestroyPoolInstance();
