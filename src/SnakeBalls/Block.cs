@@ -200,9 +200,7 @@ namespace SnakeBalls
 			valueTextComponent.text = value.ToString();
 
 
-			Color color = Color.green;  
-			
-			colorImage.color = color;
+			colorImage.color = Color.green;
 		}
 
 

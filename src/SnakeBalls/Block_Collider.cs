@@ -174,8 +174,6 @@ namespace SnakeBalls
 				// The hit effect plays on every third hit: 0, 3, 6 and so on.
 				if (hitCount % 3 == 0)
 				{
-					Vector3 BallSnakePosition = BallSnake.Instance.MainBall.transform.position;
-
 					//play collision effect while the cube happen collision
 					if (block.furyBlock)
 					{

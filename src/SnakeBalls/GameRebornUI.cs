@@ -181,8 +181,7 @@ namespace SnakeBalls
             leftTime -= Time.deltaTime;
             // Equals leftTime / rebornTimer; at leftTime 3.5 it is 1 - 1.5/5 = 0.7. It keeps
             // falling below zero after five seconds, and Image clamps fillAmount to 0..1.
-            float f = 1f - (rebornTimer - leftTime) / rebornTimer;
-            imgCountDown.fillAmount = f;
+            imgCountDown.fillAmount = 1f - (rebornTimer - leftTime) / rebornTimer;
         }
 
         //隐藏倒计时panel
