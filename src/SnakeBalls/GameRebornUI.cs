@@ -298,14 +298,14 @@ namespace SnakeBalls
                 PlayerPrefs.SetInt("HightScore", GameManager.score);
             }
 
-            string sco = GameManager.score + string.Empty;
+            string scoreText = GameManager.score + string.Empty;
             //显示最高分的星星
             SetStarPosition(GameManager.score);
             // 显示最高分
             string highScString = PlayerPrefs.GetInt("HightScore", 0).ToString();
-            scoreShow.text = sco.ToString();
-            lightScore.text = sco.ToString();
-            lightScoreBg.text = sco.ToString();
+            scoreShow.text = scoreText;
+            lightScore.text = scoreText;
+            lightScoreBg.text = scoreText;
             txtBestScore.text = string.Format(LocalizationManager.Instance.LocalizationString("最高得分:   {0}"),
                 highScString);
         }
@@ -391,26 +391,26 @@ namespace SnakeBalls
         {
             // Roughly a 50/50 choice between a hint and a fun fact. The integer Random.Range
             // excludes its maximum, so the index stays inside the array.
-            bool showCurrent = Random.Range(0.0f, 1.0f) > 0.5 ? true : false;
+            bool showTip = Random.Range(0.0f, 1.0f) > 0.5 ? true : false;
             int index = 0;
-            string tempMessage = string.Empty;
-            string title = string.Empty;
-            if (showCurrent)
+            string prefix = string.Empty;
+            string message = string.Empty;
+            if (showTip)
             {
                 index = Random.Range(0, _tips.Length);
-                title = _tips[index];
-                tempMessage = "小提示：";
+                message = _tips[index];
+                prefix = "小提示：";
             }
             else
             {
                 index = Random.Range(0, _funMsg.Length);
-                tempMessage = "你知道吗？";
-                title = _funMsg[index];
+                prefix = "你知道吗？";
+                message = _funMsg[index];
             }
 
             // The prefix and the message are localised separately and then joined.
-            string tipStr = LocalizationManager.Instance.LocalizationString(tempMessage) +
-                            LocalizationManager.Instance.LocalizationString(title);
+            string tipStr = LocalizationManager.Instance.LocalizationString(prefix) +
+                            LocalizationManager.Instance.LocalizationString(message);
             gameTip.text = tipStr;
         }
 
