@@ -125,13 +125,13 @@ namespace SnakeBalls
 				if (wasHittingLastFrame && currentDelayBetweenHits > 0.0f && ball != null && block != null)
 				{
 					Vector3 pos = block.transform.position;
-					float ballBottom = pos.y;
+					float blockY = pos.y;
 					float snakeHeight = ball.transform.position.y + ball.Radius;
 
-					float toh = ballBottom - snakeHeight;
-					if (toh > 0.0f)
+					float distanceToBlock = blockY - snakeHeight;
+					if (distanceToBlock > 0.0f)
 					{
-						currentMinSpeedForHit = toh / currentDelayBetweenHits;
+						currentMinSpeedForHit = distanceToBlock / currentDelayBetweenHits;
 					}
 
 					baseSpeed = Mathf.Max(currentMinSpeedForHit, baseSpeed);
@@ -406,11 +406,11 @@ namespace SnakeBalls
 
 		float ComputeSpeed_ByScore()
 		{
-			int ballCount = scoreWithoutFury;
+			int score = scoreWithoutFury;
 			int verticalSpeedAccelerationStep = verticalSpeedAccelerationStepValue;
 
 			//On calcule le step atteint pour cette hauteur
-			int countStep = ballCount / verticalSpeedAccelerationStep;
+			int countStep = score / verticalSpeedAccelerationStep;
 
 			//On calcule le pourcentage de vitesse atteint pour cet arrondi
 			float speedLerp = (float)countStep / (float)verticalSpeedAccelerationStepCount;

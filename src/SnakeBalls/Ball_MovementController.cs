@@ -123,11 +123,11 @@ namespace SnakeBalls
                 // frustum width times the screen fraction gives a width at the near plane, then
                 // dist/near scales it out; e.g. at near 0.3 and depth 15 the offset grows 50
                 // times.
-                float screen_HType = Horizontal / Screen.width;
+                float screenFraction = Horizontal / Screen.width;
                 float camFrustumHeight = Mathf.Tan(cam.fieldOfView / 2 * Mathf.Deg2Rad) * cam.nearClipPlane * 2;
                 float camFrustumWidth = Screen.width / (float)Screen.height * camFrustumHeight;
 
-                float w = camFrustumWidth * screen_HType;
+                float w = camFrustumWidth * screenFraction;
                 var dist = Vector3.Dot(BallSnake.Instance.MainBall.transform.position - cam.transform.position, cam.transform.forward);
                 var worldW = w * dist / cam.nearClipPlane;
                 Horizontal = worldW;
