@@ -22,18 +22,18 @@ namespace SnakeBalls
         /// <returns>The ball item.</returns>
         public BallItem CreateBallItem()
         {
-            BallItem eater = CreatePoolInstance();
+            BallItem ballItem = CreatePoolInstance();
 
             // This random value is not used afterwards.
             int ra = Random.Range(1, 6);
 
             // Every pooled item is renamed, so all food shows under one name in the hierarchy.
-            eater.name = "Food(Clone)";
+            ballItem.name = "Food(Clone)";
 
-            eater.transform.SetParent(ballItemsRoot, false);
+            ballItem.transform.SetParent(ballItemsRoot, false);
 
 
-            return eater;
+            return ballItem;
         }
 
 

@@ -610,9 +610,9 @@ namespace SnakeBalls
 
 		private void CreateBullet(int ballValue)
 		{
-			BulletItem ball = BulletFactory.Instance.CreateBullet();
-			ball.isAlive = true;
-			ball.transform.position = instance.mainBall.transform.position;
+			BulletItem bullet = BulletFactory.Instance.CreateBullet();
+			bullet.isAlive = true;
+			bullet.transform.position = instance.mainBall.transform.position;
 
 		}
 		/// <summary>
