@@ -467,7 +467,7 @@ namespace SnakeBalls
 
 				GameObject tempGo = Instantiate(Resources.Load(SNAKEHEADNUM_PREFAB_PATH) as GameObject,
 					Vector3.zero,
-					Quaternion.identity) as GameObject;
+					Quaternion.identity);
 				tempGo.transform.SetParent(textUI.transform);
 
 				HeadText = textUI.GetComponentInChildren<TextMesh>();
@@ -504,7 +504,7 @@ namespace SnakeBalls
 
 				GameObject tempGo = Instantiate(Resources.Load(SNAKEFURYFIRE_PREFAB_PATH) as GameObject,
 										new Vector3(0, 0, 0),
-										Quaternion.identity) as GameObject;
+										Quaternion.identity);
 
 				tempGo.transform.parent = furySnakeParticle.transform;
 				furySnakeParticle.transform.localScale = new Vector3(1, 1, 1);
