@@ -37,7 +37,7 @@ namespace Scripts.Core.Scene
         /// Frame number of the last PopAllScenes call, so a second call in the same frame does
         /// nothing; -1 means it has never run.
         /// </summary>
-        private int _popAllSceneCount = -1;
+        private int _popAllScenesFrame = -1;
 
         #region SINGLETON
         private ScenesManager()
@@ -351,11 +351,11 @@ namespace Scripts.Core.Scene
 
         public void PopAllScenes()
         {
-            if (_popAllSceneCount == Time.frameCount)
+            if (_popAllScenesFrame == Time.frameCount)
             {
                 return;
             }
-            _popAllSceneCount = Time.frameCount;
+            _popAllScenesFrame = Time.frameCount;
  
             // The null check lets this run safely before Intialize has created the stack.
             while (_sceneStack != null && _sceneStack.Count > 0)
