@@ -17,9 +17,9 @@ namespace Scripts.UI
         float speedX;
         float speedY;
 
-        float _scacleX;
-        float _scacleY;
-        float _scacleZ;
+        float _scaleX;
+        float _scaleY;
+        float _scaleZ;
         float _gravity = 40;
 
         bool _isAnimated = false;
@@ -43,10 +43,10 @@ namespace Scripts.UI
             // rate.
             speedX = Random.Range(40f, 60f);
             speedY = Random.Range(40f, 60f);
-            _scacleX = Random.Range(0.1f, 1.5f);
-            _scacleY = Random.Range(0.1f, 1.5f);
-            _scacleZ = Random.Range(0.1f, 1.5f);
-            transform.localScale = new Vector3(_scacleX, _scacleY, _scacleZ);
+            _scaleX = Random.Range(0.1f, 1.5f);
+            _scaleY = Random.Range(0.1f, 1.5f);
+            _scaleZ = Random.Range(0.1f, 1.5f);
+            transform.localScale = new Vector3(_scaleX, _scaleY, _scaleZ);
             transform.localRotation = Quaternion.Euler(Random.Range(0.0f, 45.0f), Random.Range(0.0f, 45.0f), Random.Range(0.0f, 360.0f));
         }
 
