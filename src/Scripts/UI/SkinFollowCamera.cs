@@ -25,8 +25,8 @@ namespace Scripts.UI
             if (BallSnake.Instance.MainBall != null)
             {
                 // Eases z toward 2 units past the ball over about 0.5 s, with no cap on speed.
-                float f = Mathf.SmoothDamp(transform.position.z, BallSnake.Instance.MainBall.transform.position.z + 2, ref currentVelocity, 0.5f, Mathf.Infinity, Time.deltaTime);
-                transform.position = new Vector3(transform.position.x, transform.position.y, f);
+                float z = Mathf.SmoothDamp(transform.position.z, BallSnake.Instance.MainBall.transform.position.z + 2, ref currentVelocity, 0.5f, Mathf.Infinity, Time.deltaTime);
+                transform.position = new Vector3(transform.position.x, transform.position.y, z);
             }
         }
     }
