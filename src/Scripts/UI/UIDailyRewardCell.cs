@@ -151,7 +151,7 @@ namespace Scripts.UI
         public void BtnGetRewardClicked(GameObject obj)
         {
             MessageHandler.Instance.notify(Messages.CLICK_DAILY_REWARD);
-            Network.Instance.RequestGetDailyReward((Network.ProcessData)Network.GetDailyRewardCallback);
+            Network.Instance.RequestGetDailyReward(Network.GetDailyRewardCallback);
             WindowManager.Instance.ShowLoadingProgress(string.Empty);
         }
 

@@ -19,7 +19,7 @@ namespace Scripts.Core.Resource
         /// </summary>
         public GameObject GetGameObject()
         {
-            return Object.Instantiate(_prefab) as GameObject;
+            return Object.Instantiate(_prefab);
         }
     }
 }
