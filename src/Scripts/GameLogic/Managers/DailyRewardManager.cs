@@ -69,11 +69,10 @@ namespace Scripts.GameLogic.Managers
 		public void TakenReward()
 		{
 			// Each taken reward is stored under "TakenProgress", together with the
-			// TimeUtil.DaysToLogin value under "LastRewardDate". int.Parse throws if that value is
-			// not an integer in int range.
+			// TimeUtil.DaysToLogin value under "LastRewardDate".
 			_takenProgress++;
 			PlayerPrefs.SetInt("TakenProgress", _takenProgress);
-			_lastRewardDate = int.Parse(TimeUtil.DaysToLogin().ToString());
+			_lastRewardDate = TimeUtil.DaysToLogin();
 			PlayerPrefs.SetInt("LastRewardDate", _lastRewardDate);
 		}
 
