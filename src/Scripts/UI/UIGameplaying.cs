@@ -164,8 +164,7 @@ namespace Scripts.UI
                 _leftTime -= UnityEngine.Time.deltaTime;
 
                 // Fraction of time remaining, e.g. 6 s left of 8 gives 1 - 2/8 = 0.75 fill.
-                float p = 1.0f - (this._itemDuration - this._leftTime) / this._itemDuration;
-                this._countDown.fillAmount = p;
+                this._countDown.fillAmount = 1.0f - (this._itemDuration - this._leftTime) / this._itemDuration;
 
                 if (_leftTime <= 0)
                 {
