@@ -99,7 +99,7 @@ namespace Scripts.UI
         {
             List<SkinType> types = SkinManager.Instance.SkinTypes;
             float allHeight = 0;
-            float tempHeight = 0;
+            float cellOffsetY = 0;
             UISkinCell[] cells = _content.GetComponentsInChildren<UISkinCell>();
             for (int i = 0; i < cells.Length; i++)
             {
@@ -113,10 +113,10 @@ namespace Scripts.UI
                 List<Skin> skins = SkinManager.Instance.GetSkinsByType(types[i].id);
                 cell.SetSkinInfos(skins);
                 cell.transform.SetParent(_content.transform, false);
-                // tempHeight only decreases, so each cell sits below the one before it. Example:
+                // cellOffsetY only decreases, so each cell sits below the one before it. Example:
                 // heights 417 and 674 place cells at y+0 and y-417.
-                cell.transform.localPosition = new Vector3(cell.transform.localPosition.x, cell.transform.localPosition.y + tempHeight);
-                tempHeight -= cell.GetCellHeight();
+                cell.transform.localPosition = new Vector3(cell.transform.localPosition.x, cell.transform.localPosition.y + cellOffsetY);
+                cellOffsetY -= cell.GetCellHeight();
                 allHeight += cell.GetCellHeight();
                 cell._title.text = types[i].name;
 
