@@ -293,7 +293,7 @@ namespace Scripts.Core.Message
                 {
                     try
                     {
-                        callback((object)arg);
+                        callback(arg);
                     }
                     catch (Exception e)
                     {
