@@ -1,3 +1,6 @@
+using System.Collections;
+using Scripts.Core.Message;
+using SnakeBalls;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +12,7 @@ public class GetInvincibleChallenge : ChallengeBase
 	private int playedGameCount;
 	private int targetGameCount;
 
-	protected override void OnInit(ChallengeConfigProto challengeConfig, System.Collections.Hashtable customInfoHashTable)
+	protected override void OnInit(ChallengeConfigProto challengeConfig, Hashtable customInfoHashTable)
 	{
 		// int.Parse throws if param1 is not a plain integer.
 		target = int.Parse(challengeConfig.param1);
@@ -27,16 +30,16 @@ public class GetInvincibleChallenge : ChallengeBase
 		description = string.Format(LocalizationManager.Instance.LocalizationString("在1局游戏中无敌{0}次以上"), target);
 	}
 
-	protected override void FillPersistentCustomInfo(System.Collections.Hashtable customInfoHashTable)
+	protected override void FillPersistentCustomInfo(Hashtable customInfoHashTable)
 	{
 		customInfoHashTable.Add("playedGameCount", playedGameCount);
 	}
 
 	protected override void OnStart()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.GAME_START, OnGameStart);
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
-		global::SnakeBalls.FuryManager.onFuryStart += OnSnakeInvincibleStart;
+		MessageHandler.Instance.addListener(Messages.GAME_START, OnGameStart);
+		MessageHandler.Instance.addListener(Messages.GAME_END, OnGameEnd);
+		FuryManager.onFuryStart += OnSnakeInvincibleStart;
 		// If a saved state already holds a finished game, it is closed out here so its progress
 		// does not carry into the next game.
 		CheckOrResetProgress();
@@ -44,9 +47,9 @@ public class GetInvincibleChallenge : ChallengeBase
 
 	protected override void OnEnd()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.GAME_START, OnGameStart);
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
-		global::SnakeBalls.FuryManager.onFuryStart -= OnSnakeInvincibleStart;
+		MessageHandler.Instance.removeListener(Messages.GAME_START, OnGameStart);
+		MessageHandler.Instance.removeListener(Messages.GAME_END, OnGameEnd);
+		FuryManager.onFuryStart -= OnSnakeInvincibleStart;
 	}
 
 	private void OnGameStart(params object[] args)
@@ -94,7 +97,7 @@ public class GetScoreChallenge : ChallengeBase
 	private int scoreLowerLimit;
 	private int scoreUpperLimit;
 
-	protected override void OnInit(ChallengeConfigProto challengeConfig, System.Collections.Hashtable customInfoHashTable)
+	protected override void OnInit(ChallengeConfigProto challengeConfig, Hashtable customInfoHashTable)
 	{
 		if (customInfoHashTable == null)
 		{
@@ -156,7 +159,7 @@ public class GetScoreChallenge : ChallengeBase
 		}
 	}
 
-	protected override void FillPersistentCustomInfo(System.Collections.Hashtable customInfoHashTable)
+	protected override void FillPersistentCustomInfo(Hashtable customInfoHashTable)
 	{
 		customInfoHashTable.Add("targetGameCount", targetGameCount);
 		customInfoHashTable.Add("target", target);
@@ -167,17 +170,17 @@ public class GetScoreChallenge : ChallengeBase
 
 	protected override void OnStart()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.GAME_START, OnGameStart);
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.SCORE_CHANGED, OnScoreChanged);
+		MessageHandler.Instance.addListener(Messages.GAME_START, OnGameStart);
+		MessageHandler.Instance.addListener(Messages.GAME_END, OnGameEnd);
+		MessageHandler.Instance.addListener(Messages.SCORE_CHANGED, OnScoreChanged);
 		CheckOrResetProgress();
 	}
 
 	protected override void OnEnd()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.GAME_START, OnGameStart);
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.SCORE_CHANGED, OnScoreChanged);
+		MessageHandler.Instance.removeListener(Messages.GAME_START, OnGameStart);
+		MessageHandler.Instance.removeListener(Messages.GAME_END, OnGameEnd);
+		MessageHandler.Instance.removeListener(Messages.SCORE_CHANGED, OnScoreChanged);
 	}
 
 	private void OnGameStart(params object[] args)
@@ -232,7 +235,7 @@ public class GetScoreInInvincibleChallenge : ChallengeBase
 	private int hasInvincibleCount;
 	private int targetInvincibleCount;
 
-	protected override void OnInit(ChallengeConfigProto challengeConfig, System.Collections.Hashtable customInfoHashTable)
+	protected override void OnInit(ChallengeConfigProto challengeConfig, Hashtable customInfoHashTable)
 	{
 		target = int.Parse(challengeConfig.param1);
 		targetInvincibleCount = 1;
@@ -247,24 +250,24 @@ public class GetScoreInInvincibleChallenge : ChallengeBase
 		description = string.Format(LocalizationManager.Instance.LocalizationString("在1次无敌中得到{0}分以上"), target);
 	}
 
-	protected override void FillPersistentCustomInfo(System.Collections.Hashtable customInfoHashTable)
+	protected override void FillPersistentCustomInfo(Hashtable customInfoHashTable)
 	{
 		customInfoHashTable.Add("hasInvincibleCount", hasInvincibleCount);
 	}
 
 	protected override void OnStart()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.SCORE_CHANGED, OnScoreChanged);
-		global::SnakeBalls.FuryManager.onFuryStart += OnSnakeInvincibleStart;
-		global::SnakeBalls.FuryManager.onFuryStop += OnSnakeInvincibleStop;
+		MessageHandler.Instance.addListener(Messages.SCORE_CHANGED, OnScoreChanged);
+		FuryManager.onFuryStart += OnSnakeInvincibleStart;
+		FuryManager.onFuryStop += OnSnakeInvincibleStop;
 		CheckOrResetProgress();
 	}
 
 	protected override void OnEnd()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.SCORE_CHANGED, OnScoreChanged);
-		global::SnakeBalls.FuryManager.onFuryStart -= OnSnakeInvincibleStart;
-		global::SnakeBalls.FuryManager.onFuryStop -= OnSnakeInvincibleStop;
+		MessageHandler.Instance.removeListener(Messages.SCORE_CHANGED, OnScoreChanged);
+		FuryManager.onFuryStart -= OnSnakeInvincibleStart;
+		FuryManager.onFuryStop -= OnSnakeInvincibleStop;
 	}
 
 	private void OnSnakeInvincibleStart()
@@ -283,7 +286,7 @@ public class GetScoreInInvincibleChallenge : ChallengeBase
 	{
 		int scoreDelta = (int)args[0];
 		// Only positive gains made while the snake is invincible count.
-		if (global::SnakeBalls.BallMovementManager.Instance.Invincible && scoreDelta > 0)
+		if (BallMovementManager.Instance.Invincible && scoreDelta > 0)
 		{
 			UpdateProgress(scoreDelta);
 		}
@@ -306,7 +309,7 @@ public class GetScoreNoStarCubeBrokenChallenge : ChallengeBase
 	private int targetGameCount;
 	private bool hasAnyStarCubeBroken;
 
-	protected override void OnInit(ChallengeConfigProto challengeConfig, System.Collections.Hashtable customInfoHashTable)
+	protected override void OnInit(ChallengeConfigProto challengeConfig, Hashtable customInfoHashTable)
 	{
 		target = int.Parse(challengeConfig.param1);
 		targetGameCount = 1;
@@ -321,24 +324,24 @@ public class GetScoreNoStarCubeBrokenChallenge : ChallengeBase
 		description = string.Format(LocalizationManager.Instance.LocalizationString("在1局游戏中不撞碎任何星星方块，并获得{0}分以上"), target);
 	}
 
-	protected override void FillPersistentCustomInfo(System.Collections.Hashtable customInfoHashTable)
+	protected override void FillPersistentCustomInfo(Hashtable customInfoHashTable)
 	{
 		customInfoHashTable.Add("playedGameCount", playedGameCount);
 	}
 
 	protected override void OnStart()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.GAME_START, OnGameStart);
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.BREAKING_CUBE, OnBreakingCube);
+		MessageHandler.Instance.addListener(Messages.GAME_START, OnGameStart);
+		MessageHandler.Instance.addListener(Messages.GAME_END, OnGameEnd);
+		MessageHandler.Instance.addListener(Messages.BREAKING_CUBE, OnBreakingCube);
 		CheckOrResetProgress();
 	}
 
 	protected override void OnEnd()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.GAME_START, OnGameStart);
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.BREAKING_CUBE, OnBreakingCube);
+		MessageHandler.Instance.removeListener(Messages.GAME_START, OnGameStart);
+		MessageHandler.Instance.removeListener(Messages.GAME_END, OnGameEnd);
+		MessageHandler.Instance.removeListener(Messages.BREAKING_CUBE, OnBreakingCube);
 	}
 
 	private void OnGameStart(params object[] args)
@@ -366,7 +369,7 @@ public class GetScoreNoStarCubeBrokenChallenge : ChallengeBase
 
 	private void OnBreakingCube(params object[] args)
 	{
-		global::SnakeBalls.Block block = (global::SnakeBalls.Block)args[0];
+		Block block = (Block)args[0];
 		if (block._blockType == DATATYPE.STARBLOCK)
 		{
 			hasAnyStarCubeBroken = true;
@@ -390,7 +393,7 @@ public class GetScoreNoStarCubeBrokenChallenge : ChallengeBase
 /// </summary>
 public class LiveTimeChallenge : ChallengeBase
 {
-	protected override void OnInit(ChallengeConfigProto challengeConfig, System.Collections.Hashtable customInfoHashTable)
+	protected override void OnInit(ChallengeConfigProto challengeConfig, Hashtable customInfoHashTable)
 	{
 		target = int.Parse(challengeConfig.param1);
 		description = string.Format(LocalizationManager.Instance.LocalizationString("在1局中存活{0}秒以上"), target);
@@ -398,19 +401,19 @@ public class LiveTimeChallenge : ChallengeBase
 
 	protected override void OnStart()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
+		MessageHandler.Instance.addListener(Messages.GAME_END, OnGameEnd);
 		CheckOrResetProgress();
 	}
 
 	protected override void OnEnd()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
+		MessageHandler.Instance.removeListener(Messages.GAME_END, OnGameEnd);
 	}
 
 	protected override void OnUpdate(float deltaTime)
 	{
 		// Time counts only during a real game: not in the skin UI, and with at least one ball.
-		if (GameManager.isGameStart && !GameManager.GetInstance().isSkinUIStarted && global::SnakeBalls.BallSnake.Instance.BallCount > 0)
+		if (GameManager.isGameStart && !GameManager.GetInstance().isSkinUIStarted && BallSnake.Instance.BallCount > 0)
 		{
 			// Time is floored, so 12.9 s counts as 12. Progress only rises: at progress 11 and 12
 			// s alive, the delta is 1.
@@ -439,7 +442,7 @@ public class LiveTimeChallenge : ChallengeBase
 
 public class ReachSnakeLengthChallenge : ChallengeBase
 {
-	protected override void OnInit(ChallengeConfigProto challengeConfig, System.Collections.Hashtable customInfoHashTable)
+	protected override void OnInit(ChallengeConfigProto challengeConfig, Hashtable customInfoHashTable)
 	{
 		target = int.Parse(challengeConfig.param1);
 		description = string.Format(LocalizationManager.Instance.LocalizationString("在1局中蛇的长度达到{0}以上"), target);
@@ -447,17 +450,17 @@ public class ReachSnakeLengthChallenge : ChallengeBase
 
 	protected override void OnStart()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
-		global::Scripts.Core.Message.MessageHandler.Instance.addListener(global::Scripts.Core.Message.Messages.CREATE_SNAKE, OnCreateSnake);
-		global::SnakeBalls.BallSnake.onSnakeLengthChange += OnSnakeLengthChanged;
+		MessageHandler.Instance.addListener(Messages.GAME_END, OnGameEnd);
+		MessageHandler.Instance.addListener(Messages.CREATE_SNAKE, OnCreateSnake);
+		BallSnake.onSnakeLengthChange += OnSnakeLengthChanged;
 		CheckOrResetProgress();
 	}
 
 	protected override void OnEnd()
 	{
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.GAME_END, OnGameEnd);
-		global::Scripts.Core.Message.MessageHandler.Instance.removeListener(global::Scripts.Core.Message.Messages.CREATE_SNAKE, OnCreateSnake);
-		global::SnakeBalls.BallSnake.onSnakeLengthChange -= OnSnakeLengthChanged;
+		MessageHandler.Instance.removeListener(Messages.GAME_END, OnGameEnd);
+		MessageHandler.Instance.removeListener(Messages.CREATE_SNAKE, OnCreateSnake);
+		BallSnake.onSnakeLengthChange -= OnSnakeLengthChanged;
 	}
 
 	private void OnGameEnd(params object[] args)
@@ -483,7 +486,7 @@ public class ReachSnakeLengthChallenge : ChallengeBase
 		}
 		// Length leaves out one ball, so 6 balls count as length 5. Progress only rises, never
 		// falls.
-		int snakeLength = global::SnakeBalls.BallSnake.Instance.BallCount - 1;
+		int snakeLength = BallSnake.Instance.BallCount - 1;
 		if (snakeLength > progress)
 		{
 			UpdateProgress(snakeLength - progress);
