@@ -378,9 +378,9 @@ public class ChallengeManager
 
 	private void OnChallengeUpdate(object[] args)
 	{
-		// The orderId argument is read but not used; any of these events only marks the state as
-		// dirty.
-		var orderId = (int)args[0];
+		// The challenge id argument is read but not used; any of these events only marks the state
+		// as dirty.
+		var challengeId = (int)args[0];
 
 		// 发送挑战存储指令
 		hasAnyChallengeChange = true;
@@ -388,7 +388,7 @@ public class ChallengeManager
 
 	private void OnChallengeComplete(object[] args)
 	{
-		var orderId = (int)args[0];
+		var challengeId = (int)args[0];
 
 		// 发送挑战存储指令
 		hasAnyChallengeChange = true;
@@ -396,7 +396,7 @@ public class ChallengeManager
 
 	private void OnChallengeReward(object[] args)
 	{
-		var orderId = (int)args[0];
+		var challengeId = (int)args[0];
 
 		// 发送挑战存储指令
 		hasAnyChallengeChange = true;
