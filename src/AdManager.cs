@@ -151,7 +151,7 @@ public class AdManager : MonoBehaviour
 	private void Awake()
 	{
 		// A second instance logs an error but still replaces the first as the singleton.
-		if ((bool)instance)
+		if (instance)
 		{
 			Debug.LogError("Constructor twice!!!");
 		}

@@ -310,7 +310,7 @@ public class GameManager : MonoBehaviour
     public bool IsNewChallenge
     {
         get { return PlayerPrefs.GetInt("IsNewChallenge", 1) == 1 ? true : false; }
-        set { PlayerPrefs.SetInt("IsNewChallenge", (bool)value ? 1 : 0); }
+        set { PlayerPrefs.SetInt("IsNewChallenge", value ? 1 : 0); }
     }
 
     int countForAddCube = 11;
