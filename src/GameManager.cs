@@ -373,12 +373,12 @@ public class GameManager : MonoBehaviour
         return true;
     }
 
-    private BallItem CreateFood(int code, Vector3 pos, RowData targetV)
+    private BallItem CreateFood(int code, Vector3 pos, RowData data)
     {
         BallItem food = BallItemFactory.Instance.CreateBallItem();
         food.transform.localScale = foodScale;
         food.transform.position = pos + foodLocation;
-        food.Value = targetV.value;
+        food.Value = data.value;
 
         food.Code = code;
         // The tutorial watches the foods, blocks and star blocks; pooled ones are listed once.
@@ -613,7 +613,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    private bool ReturnObjectNum(GameObject target)
+    private bool HasBlockOrWallChild(GameObject target)
     {
 
         for (int i = 0; i < target.transform.childCount; i++)
@@ -644,17 +644,17 @@ public class GameManager : MonoBehaviour
     {
         if (_MapNodePool.Count > 0)
         {
-            var block = _MapNodePool.Pop();
-            block.nodeName = code;
-            return block;
+            var node = _MapNodePool.Pop();
+            node.nodeName = code;
+            return node;
         }
 
         return new MapNode(code);
     }
 
-    private void RestoreMapNodeLine(Stack<MapNode> m)
+    private void RestoreMapNodeLine(Stack<MapNode> nodeLine)
     {
-        _MapNodeLinePool.Push(m);
+        _MapNodeLinePool.Push(nodeLine);
     }
 
     // 初始化地板
@@ -1455,19 +1455,19 @@ public class GameManager : MonoBehaviour
     // 炸弹块生效
     public void BombBlockTriggered()
     {
-        var blocks = _ToBeRestoreList.ToArray();
-        for (int i = 0; i < blocks.Length; ++i)
+        var nodeLines = _ToBeRestoreList.ToArray();
+        for (int i = 0; i < nodeLines.Length; ++i)
         {
             // Only queue entries 9 through 15 are broken. The queue runs oldest first, so this is
             // a band of rows ahead of the recycle point.
             if (i > 8 && i <= 15)
             {
-                var go = blocks[i].ToArray();
-                for (int j = 0; j < go.Length; j++)
+                var nodes = nodeLines[i].ToArray();
+                for (int j = 0; j < nodes.Length; j++)
                 {
-                    if (go[j]._block)
+                    if (nodes[j]._block)
                     {
-                        go[j]._block.CubeBroken();
+                        nodes[j]._block.CubeBroken();
                     }
                 }
             }
@@ -1490,34 +1490,34 @@ public class GameManager : MonoBehaviour
     public void RecycleAllItems(params object[] objs)
     {
         Debug.LogWarning("torlatia debug:RecycleAllItems");
-        var blocks = _ToBeRestoreList.ToArray();
-        for (int i = 0; i < blocks.Length; ++i)
+        var nodeLines = _ToBeRestoreList.ToArray();
+        for (int i = 0; i < nodeLines.Length; ++i)
         {
-            var go = blocks[i].ToArray();
-            for (int j = 0; j < go.Length; j++)
+            var nodes = nodeLines[i].ToArray();
+            for (int j = 0; j < nodes.Length; j++)
             {
                 // Clearing a block's flash block also clears the global fury flag, so a new fury
                 // option can appear.
-                if (go[j]._block)
+                if (nodes[j]._block)
                 {
-                    go[j]._block.DestroyPoolInstance();
-                    if (go[j]._block.flashBlock)
+                    nodes[j]._block.DestroyPoolInstance();
+                    if (nodes[j]._block.flashBlock)
                     {
-                        go[j]._block.flashBlock.DestroyPoolInstance();
-                        go[j]._block.flashBlock = null;
+                        nodes[j]._block.flashBlock.DestroyPoolInstance();
+                        nodes[j]._block.flashBlock = null;
                         SnakeBalls.Block.furyExist = false;
                     }
                 }
 
 
-                if (go[j]._wall)
+                if (nodes[j]._wall)
                 {
-                    go[j]._wall.DestroyPoolInstance();
+                    nodes[j]._wall.DestroyPoolInstance();
                 }
 
-                if (go[j]._food)
+                if (nodes[j]._food)
                 {
-                    go[j]._food.DestroyPoolInstance();
+                    nodes[j]._food.DestroyPoolInstance();
                 }
             }
         }
