@@ -1569,9 +1569,9 @@ public class GameManager : MonoBehaviour
 
     public int GetCurrentLotteryCost()
     {
-        int cost = GetInstance().BuySkinTime;
+        int buySkinTime = GetInstance().BuySkinTime;
         // Each skin purchase raises the cost by 50. Example: 2 purchases gives SKIN_COST + 100.
-        return Constant.SKIN_COST + cost * 50;
+        return Constant.SKIN_COST + buySkinTime * 50;
     }
 
     public void AddLotteryTime()
