@@ -57,10 +57,10 @@ public class CommentManager : MonoBehaviour
 
     public bool NeedToShowCommentDialog()
     {
-        int hightScore = PlayerPrefs.GetInt("HightScore", 0);
+        int highScore = PlayerPrefs.GetInt("HightScore", 0);
         // The default of 1 allows prompting until a stored 0 marks a decline.
         int needToShowComment = PlayerPrefs.GetInt("NeedToShowComment", 1);
-        if (TimeUtil.DaysToLogin() >= 1 && hightScore > 400 && needToShowComment != 0 && NeedShowCommentSecondTime())
+        if (TimeUtil.DaysToLogin() >= 1 && highScore > 400 && needToShowComment != 0 && NeedShowCommentSecondTime())
         {
             return true;
         }
