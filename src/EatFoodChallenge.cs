@@ -86,9 +86,9 @@ public class EatFoodChallenge : ChallengeBase
 		// 4.总共吃N个数字为S的小球
 		else if (foodNumber > 0)
 		{
-			var deleteValue = food.Value;
+			var foodValue = food.Value;
 			// Needs an exact match, unlike the at-least rule used for block values.
-			if (foodNumber == deleteValue)
+			if (foodNumber == foodValue)
 			{
 				UpdateProgress(1);
 			}
