@@ -14,7 +14,7 @@ public class TrackingManager
         SCORE_500 = 4,
     }
 
-    public enum TenginEventType
+    public enum TenjinEventType
     {
         SCORE_50 = 1,
     }
@@ -62,7 +62,7 @@ public class TrackingManager
         }
     }
 
-    public void TenginEvent(TenginEventType type)
+    public void TenjinEvent(TenjinEventType type)
     {
         if (GameManager.GetInstance().IsMainLandUser())
         {

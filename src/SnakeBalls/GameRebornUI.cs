@@ -240,7 +240,7 @@ namespace SnakeBalls
             // bands: 51–100, 101–200, 201–500, above 500. A score of exactly 50 records nothing.
             if (GameManager.score > 50)
             {
-                TrackingManager.Instance.TenginEvent(TrackingManager.TenginEventType.SCORE_50);
+                TrackingManager.Instance.TenjinEvent(TrackingManager.TenjinEventType.SCORE_50);
             }
 
             if (GameManager.score > 50 && GameManager.score <= 100)
