@@ -67,8 +67,8 @@ public class UIChallengeUpdate : MonoBehaviour
     void OnChallengeReward(params object[] args)
     {
         // Both arguments must be boxed ints, or the casts throw.
-        float reward = (int)args[0];
-        float percent = (int)args[1];
+        int challengeId = (int)args[0];
+        float reward = (int)args[1];
 
         // 保存上一个挑战
         int lastProgress = GameManager.GetInstance().lastChallengeProgress;
@@ -87,7 +87,7 @@ public class UIChallengeUpdate : MonoBehaviour
         nextChallengeInfoPanel.SetContent(nextChallenge, true);
         // The old total is shown first and updated once the coins start flying.
         coinText.text = _originalCoin.ToString(); 
-        StartCoroutine(ShowChallengeAnimation(percent));
+        StartCoroutine(ShowChallengeAnimation(reward));
     }
 
     IEnumerator ShowChallengeAnimation(float reward)

@@ -248,13 +248,13 @@ public class UIStartGame : MonoBehaviour
     }
 
     /// <summary>
-    /// The amounts in the message are read but not used. A message with fewer than two int values
-    /// throws here.
+    /// The challenge id and reward in the message are read but not used. A message with fewer than
+    /// two int values throws here.
     /// </summary>
     private void OnChallengeReward(object[] args)
     {
-        var animationCost = (int)args[0];
-        var totalCost = (int)args[1];
+        var challengeId = (int)args[0];
+        var reward = (int)args[1];
         GameManager.GetInstance().challengeManager.SwitchNextChallenge();
     }
 
