@@ -40,9 +40,9 @@ public class TrackingManager
 
     public void RecordEvent(string eventId, string paramName, string value)
     {
-        using (AndroidJavaClass themis = new AndroidJavaClass("com.torlatia.jumpball.UnityBridge"))
+        using (AndroidJavaClass bridge = new AndroidJavaClass("com.torlatia.jumpball.UnityBridge"))
         {
-            themis.CallStatic("trackEvent", eventId, paramName, value);
+            bridge.CallStatic("trackEvent", eventId, paramName, value);
         }
 
     }
