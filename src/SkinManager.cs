@@ -132,28 +132,28 @@ public class SkinManager : MonoBehaviour
 
     public void SaveSkins()
     {
-        string autoScales = "";
+        string skinIds = "";
         for (int i = 0; i < _currentSkins.Count; i++)
         {
-            autoScales += _currentSkins[i].id;
+            skinIds += _currentSkins[i].id;
             if (i != _currentSkins.Count - 1)
-                autoScales += ",";
+                skinIds += ",";
         }
 
-        PlayerPrefs.SetString("CurrentSkins", autoScales);
+        PlayerPrefs.SetString("CurrentSkins", skinIds);
     }
 
     public void SaveClickedSkins()
     {
-        string autoScales = "";
+        string skinIds = "";
         for (int i = 0; i < _clickedSkins.Count; i++)
         {
-            autoScales += _clickedSkins[i];
+            skinIds += _clickedSkins[i];
             if (i != _clickedSkins.Count - 1)
-                autoScales += ",";
+                skinIds += ",";
         }
 
-        PlayerPrefs.SetString("ClickedSkins", autoScales);
+        PlayerPrefs.SetString("ClickedSkins", skinIds);
     }
 
     public List<Skin> GetSkinsByType(int skinType)
@@ -172,11 +172,11 @@ public class SkinManager : MonoBehaviour
 
     private void LoadCurrentSkins()
     {
-        string states = PlayerPrefs.GetString("CurrentSkins", "1");
-        string[] stateArray = states.Split(',');
-        for (int i = 0; i < stateArray.Length; i++)
+        string skinIds = PlayerPrefs.GetString("CurrentSkins", "1");
+        string[] idArray = skinIds.Split(',');
+        for (int i = 0; i < idArray.Length; i++)
         {
-            Skin skin = GetSkinById(int.Parse(stateArray[i]));
+            Skin skin = GetSkinById(int.Parse(idArray[i]));
             _currentSkins.Add(skin);
         }
 
@@ -185,12 +185,12 @@ public class SkinManager : MonoBehaviour
 
     private void LoadClickedSkins()
     {
-        string states = PlayerPrefs.GetString("ClickedSkins", "1");
-        string[] stateArray = states.Split(',');
-        for (int i = 0; i < stateArray.Length; i++)
+        string skinIds = PlayerPrefs.GetString("ClickedSkins", "1");
+        string[] idArray = skinIds.Split(',');
+        for (int i = 0; i < idArray.Length; i++)
         {
-            int stateNum = int.Parse(stateArray[i]);
-            _clickedSkins.Add(stateNum);
+            int skinId = int.Parse(idArray[i]);
+            _clickedSkins.Add(skinId);
         }
     }
 
@@ -376,17 +376,17 @@ public class SkinManager : MonoBehaviour
     public List<Skin> GetAvaliableSkinByType(int typeId)
     {
         List<Skin> skins = GetSkinsByType(typeId);
-        List<Skin> tmpSkins1 = new List<Skin>();
+        List<Skin> availableSkins = new List<Skin>();
 
         for (int i = 0; i < skins.Count; i++)
         {
             if (!HasThisSkin(skins[i].id))
             {
-                tmpSkins1.Add(skins[i]);
+                availableSkins.Add(skins[i]);
             }
         }
 
-        return tmpSkins1;
+        return availableSkins;
     }
 
     public int GetAvaliableSkinCountByType(int typeId)
@@ -531,9 +531,9 @@ public class SkinManager : MonoBehaviour
             }
         }
 
-        int avaliableSkinCount = GetAvaliableSkinCountByType(skinType);
+        int availableSkinCount = GetAvaliableSkinCountByType(skinType);
 
-        int randomIndex = Random.Range(0, avaliableSkinCount);
+        int randomIndex = Random.Range(0, availableSkinCount);
 
         int randomSkinId = GetSkinIdByRandomIndex(skinType, randomIndex);
 
