@@ -47,16 +47,16 @@ public class UIGradient : BaseMeshEffect
                 }
             }
 
-            List<Color32> vertices = new List<Color32>();
-            float         height   = topY - bottomY;
+            List<Color32> colors = new List<Color32>();
+            float         height = topY - bottomY;
             for (int i = 0; i < vertexCount; i++)
             {
                 // Each vertex gets a colour by its height, e.g. y 5 within 0..10 gives the halfway
                 // colour.
-                vertices.Add(Color32.Lerp(bottomColor, topColor, (currentVertices[i].y - bottomY) / height));
+                colors.Add(Color32.Lerp(bottomColor, topColor, (currentVertices[i].y - bottomY) / height));
             }
 
-            mesh.SetColors(vertices);
+            mesh.SetColors(colors);
         }
     }
 }
