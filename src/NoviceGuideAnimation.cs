@@ -22,19 +22,19 @@ public class NoviceGuideAnimation : MonoBehaviour
 
     void Awake()
     {
-        Text name = Guide_1_Control.transform.Find("Tip").GetComponent<Text>();
-        name.text = "滑动手指控制一条灵活的蛇";
+        Text tip = Guide_1_Control.transform.Find("Tip").GetComponent<Text>();
+        tip.text = "滑动手指控制一条灵活的蛇";
 
-        name = Guide_2_TouchFood.transform.Find("Tip").GetComponent<Text>();
-        name.text = "收集小球来让蛇变长";
+        tip = Guide_2_TouchFood.transform.Find("Tip").GetComponent<Text>();
+        tip.text = "收集小球来让蛇变长";
 
-        name = Guide_3_TouchBlock.transform.Find("Tip").GetComponent<Text>();
-        name.text = "撞到方块会使蛇变短";
+        tip = Guide_3_TouchBlock.transform.Find("Tip").GetComponent<Text>();
+        tip.text = "撞到方块会使蛇变短";
 
-        name = Guide_4_TouchStarBlock.transform.Find("Tip").GetComponent<Text>();
-        name.text = "撞碎星星方块会使蛇无敌一段时间";
-        name = Guide_5_GoodLuck.transform.Find("Tip").GetComponent<Text>();
-        name.text = "祝你好运";
+        tip = Guide_4_TouchStarBlock.transform.Find("Tip").GetComponent<Text>();
+        tip.text = "撞碎星星方块会使蛇无敌一段时间";
+        tip = Guide_5_GoodLuck.transform.Find("Tip").GetComponent<Text>();
+        tip.text = "祝你好运";
 
         // One flag per entry of Guides, indexed by the GUIDETYPE value, so the enum order must
         // match the Guides array.
@@ -102,30 +102,30 @@ public class NoviceGuideAnimation : MonoBehaviour
         Guide_Mask.SetActive(g[g.Length - 1]);
     }
 
-    private bool showGuide(GUIDETYPE num)
+    private bool showGuide(GUIDETYPE guideType)
     {
         // Returns false for a panel already shown, so its caller does not pause play again.
-        if (showGuideState[(int)num] == true)
+        if (showGuideState[(int)guideType] == true)
         {
             return false;
         }
-        showGuideState[(int)num] = true;
+        showGuideState[(int)guideType] = true;
         bool[] g = new bool[Guides.Length + 1];
-        g[(int)num] = true;
+        g[(int)guideType] = true;
         g[Guides.Length] = true; //mask
         setActiveState(g);
         return true;
     }
 
-    private void showGuidePanel(GUIDETYPE num)
+    private void showGuidePanel(GUIDETYPE guideType)
     {
         // One panel at a time: none opens over a shown one.
         if (GameManager.isGameStart == false)
         {
             return;
         }
-        bool showSucess = showGuide(num);
-        if (showSucess) //显示引导面板才停止游戏播放
+        bool showSuccess = showGuide(guideType);
+        if (showSuccess) //显示引导面板才停止游戏播放
         {
             GameManager.isGameStart = false;
             canHideGuide = false;
@@ -146,14 +146,14 @@ public class NoviceGuideAnimation : MonoBehaviour
         {
             showGuidePanel(GUIDETYPE.GOODLUCK);
         }
-        Transform transform = BallSnake.Instance.MainBall.transform;
+        Transform ballTransform = BallSnake.Instance.MainBall.transform;
         for (int i = 0; i < GameManager.allBlocks.Count; i++)
         {
             if (GameManager.allBlocks[i].gameObject.activeSelf == true)
             {
                 // Z distance from the main ball: blocks trigger within 3 units, food within 6,
                 // star blocks within 7 and only when they have furyBlock set.
-                if (Mathf.Abs(GameManager.allBlocks[i].position.z - transform.position.z) <= 3) //block
+                if (Mathf.Abs(GameManager.allBlocks[i].position.z - ballTransform.position.z) <= 3) //block
                 {
                     showGuidePanel(GUIDETYPE.TOUCHBLOCK);
                 }
@@ -164,7 +164,7 @@ public class NoviceGuideAnimation : MonoBehaviour
         {
             if (GameManager.allFoods[i].gameObject.activeSelf == true)
             {
-                if (Mathf.Abs(GameManager.allFoods[i].position.z - transform.position.z) <= 6) //food
+                if (Mathf.Abs(GameManager.allFoods[i].position.z - ballTransform.position.z) <= 6) //food
                 {
                     showGuidePanel(GUIDETYPE.TOUCHFOOD);
                 }
@@ -175,7 +175,7 @@ public class NoviceGuideAnimation : MonoBehaviour
         {
             if (GameManager.allStarBlocks[i].gameObject.activeSelf == true)
             {
-                if (Mathf.Abs(GameManager.allStarBlocks[i].position.z - transform.position.z) <= 7 && GameManager.allStarBlocks[i].GetComponent<Block>().furyBlock) //starBlock
+                if (Mathf.Abs(GameManager.allStarBlocks[i].position.z - ballTransform.position.z) <= 7 && GameManager.allStarBlocks[i].GetComponent<Block>().furyBlock) //starBlock
                 {
                     showGuidePanel(GUIDETYPE.TOUCHSTARBLOCK);
                 }
