@@ -131,10 +131,10 @@ public class GuideAnimation : MonoBehaviour
 
         scoreText.text = GameManager.score + "";
 
-        int hightScore = PlayerPrefs.GetInt("HightScore", 0);
+        int highScore = PlayerPrefs.GetInt("HightScore", 0);
         // Only a strictly higher score is saved and reported, so a tie keeps the old record and
         // sends nothing.
-        if (GameManager.score > hightScore) //检测新纪录
+        if (GameManager.score > highScore) //检测新纪录
         {
             PlayerPrefs.SetInt("HightScore", GameManager.score);
             GameCenterManager.Instance.ReportScore(GameManager.score);
@@ -142,7 +142,7 @@ public class GuideAnimation : MonoBehaviour
         }
         else
         {
-            highScoreText.text = "记录" + hightScore;
+            highScoreText.text = "记录" + highScore;
         }
 
         // Slides the panel to local y 0 over one second.
