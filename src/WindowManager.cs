@@ -103,10 +103,10 @@ public class WindowManager
 
     public void ShowMessageBox(string message)
     {
-        UIMessageBox _messageBox = ResLoad.Get("Prefab/UI/UIMessageBox", ResideType.InGame).GetGameObject()
+        UIMessageBox messageBox = ResLoad.Get("Prefab/UI/UIMessageBox", ResideType.InGame).GetGameObject()
             .GetComponent<UIMessageBox>();
-        _messageBox.SetMessage(message);
-        _messageBox.transform.SetParent(ScenesManager.Instance.CurrentScene().UIRoot.transform, false);
+        messageBox.SetMessage(message);
+        messageBox.transform.SetParent(ScenesManager.Instance.CurrentScene().UIRoot.transform, false);
     }
 
     public void ShowCommentDialog()
