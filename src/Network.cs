@@ -269,11 +269,11 @@ public class Network
         List<DailyCellInfo> cellInfos = new List<DailyCellInfo>();
         for (int i = 0; i < rewardList.Count; i++)
         {
-            Hashtable newData = (Hashtable)rewardList[i];
+            Hashtable reward = (Hashtable)rewardList[i];
             DailyCellInfo cellInfo = new DailyCellInfo();
-            cellInfo.dayCount = int.Parse(newData["days"].ToString());
-            cellInfo.reward = int.Parse(newData["num"].ToString());
-            int type =  int.Parse(newData["type"].ToString());
+            cellInfo.dayCount = int.Parse(reward["days"].ToString());
+            cellInfo.reward = int.Parse(reward["num"].ToString());
+            int type =  int.Parse(reward["type"].ToString());
             if (type == 1)
             {
                 cellInfo.isSnakeCell = false;
