@@ -311,7 +311,7 @@ public class Network
             DailyRewardManager.Instance.CanSignToday = false;
 
         }
-        else if(code.ToString() == "303")
+        else if(code == "303")
         {
             WindowManager.Instance.ShowMessageBox("您已经签过到！");
         }
