@@ -322,7 +322,7 @@ public class UIStartGame : MonoBehaviour
         GameManager.GetInstance().isSkinUIStarted = true;
         MessageHandler.Instance.notify(Messages.HIDE_ITEM, false);
 
-        WindowManager.Instance.ShowSkinUI(); ;
+        WindowManager.Instance.ShowSkinUI();
 
         MessageHandler.Instance.notify(Messages.TOGGLE_SNAKE_SWIPE, false);
         MessageHandler.Instance.notify(Messages.RECYCLE_ITEM);
