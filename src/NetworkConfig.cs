@@ -8,7 +8,7 @@ public class NetworkConfig
 
     public static string SIGN_KEY = "YOUR_SIGN_KEY";         // 附近的人的加密秘钥
 
-    // The stand-in server's base address (e.g. "http://127.0.0.1:5080/"); when set it replaces the scheme and host of every URL below.
+    // A game server's base address from the environment (e.g. "http://127.0.0.1:5080/"); when set it replaces the scheme and host of every URL below.
     public static string GAME_SERVER_URL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 
     private static string Host(string url)
