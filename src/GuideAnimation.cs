@@ -68,7 +68,7 @@ public class GuideAnimation : MonoBehaviour
         // The start UI object is destroyed here, and GameStart looks it up again by path each time
         // it is shown.
         Destroy(GameStartUI);
-        GameManager.GetInstance().moving_Speed = 3.66f;
+        GameManager.GetInstance().moving_Speed = GameManager.move_Speed;
         GameManager.GetInstance().cameraGo = true;
         GameManager.isGameStart = true;
         // Sets the speed, camera and start flag before GAME_START goes out, so listeners see the
