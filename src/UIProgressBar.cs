@@ -29,8 +29,8 @@ public class UIProgressBar : MonoBehaviour
             _tween.Kill();
         }
 
-        var totalProgress = Mathf.Clamp01(paramProgress);
-        _tween = DOTween.To(() => progress, p => SetProgress(p), totalProgress, Mathf.Abs(totalProgress-progress)/ animationSpeed).SetDelay(delayToTarget).OnComplete(onComplete);
+        var targetProgress = Mathf.Clamp01(paramProgress);
+        _tween = DOTween.To(() => progress, p => SetProgress(p), targetProgress, Mathf.Abs(targetProgress-progress)/ animationSpeed).SetDelay(delayToTarget).OnComplete(onComplete);
 
         return _tween;
     }
