@@ -429,8 +429,8 @@ public class SkinManager : MonoBehaviour
 
     public int GetSkinIdByRandomIndex(int type, int index)
     {
-        List<Skin> tmpSkins = GetAvaliableSkinByType(type);
-        return tmpSkins[index].id;
+        List<Skin> availableSkins = GetAvaliableSkinByType(type);
+        return availableSkins[index].id;
     }
 
     /// <summary>
