@@ -14,7 +14,7 @@ public class TrackingManager
         SCORE_500 = 4,
     }
 
-    public enum TenginEventType
+    public enum TenjinEventType
     {
         SCORE_50 = 1,
     }
@@ -40,9 +40,9 @@ public class TrackingManager
 
     public void RecordEvent(string eventId, string paramName, string value)
     {
-        using (AndroidJavaClass themis = new AndroidJavaClass("com.torlatia.jumpball.UnityBridge"))
+        using (AndroidJavaClass bridge = new AndroidJavaClass("com.torlatia.jumpball.UnityBridge"))
         {
-            themis.CallStatic("trackEvent", eventId, paramName, value);
+            bridge.CallStatic("trackEvent", eventId, paramName, value);
         }
 
     }
@@ -62,7 +62,7 @@ public class TrackingManager
         }
     }
 
-    public void TenginEvent(TenginEventType type)
+    public void TenjinEvent(TenjinEventType type)
     {
         if (GameManager.GetInstance().IsMainLandUser())
         {
